@@ -1,0 +1,10 @@
+#if WIP_G
+/// <summary>
+/// Direct launches toward the touch; Inverse launches away from it (a touch below the paddle).
+/// </summary>
+public enum LaunchDirection
+{
+	Direct = 0,
+	Inverse
+}
+#endif
