@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// The states an AI state machine can be in. The numbers are fixed (the AIStateTypeMapping enums of
 /// the world objects give them their own names): the common states below 100, the lettered states
@@ -33,4 +32,3 @@ public enum AIStateType
 	I = 108,
 	J = 109
 }
-#endif

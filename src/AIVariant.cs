@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// Which of the state machines a WorldObjectAIDefinition offers an enemy runs; Invalid falls back
 /// to the first one.
@@ -11,4 +10,3 @@ public enum AIVariant
 	B,
 	C
 }
-#endif

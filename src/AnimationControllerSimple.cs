@@ -1,4 +1,3 @@
-#if WIP_G
 using UnityEngine;
 
 /// <summary>
@@ -49,4 +48,3 @@ public class AnimationControllerSimple : MonoBehaviour
 		animation.Play(m_clip.name);
 	}
 }
-#endif

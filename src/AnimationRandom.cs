@@ -1,4 +1,3 @@
-#if WIP_G
 using System.Collections;
 using UnityEngine;
 
@@ -45,4 +44,3 @@ public class AnimationRandom : MonoBehaviour
 		}
 	}
 }
-#endif

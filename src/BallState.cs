@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// States BallManager raises through on_ball_state_changed_event. It sets only Idle, PendingLaunch
 /// and InPlay; the other names are the moments listeners wait for and share those values:
@@ -18,4 +17,3 @@ public enum BallState
 	Launched = Idle,
 	OUT_OF_BOUNDS = Idle
 }
-#endif

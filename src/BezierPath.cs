@@ -1,4 +1,3 @@
-#if WIP_F
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -174,4 +173,3 @@ public class BezierPath : MonoBehaviour
 		return points[0];
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using UnityEngine;
 
 /// <summary>
@@ -60,4 +59,3 @@ public class CameraShaker : MonoBehaviourSingleton<CameraShaker>
 		MonoBehaviourSingleton<CameraShaker>.Instance = this;
 	}
 }
-#endif

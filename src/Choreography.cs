@@ -1,4 +1,3 @@
-#if WIP_G
 using UnityEngine;
 
 /// <summary>
@@ -44,4 +43,3 @@ public class Choreography : MonoBehaviour
 		m_bezier_path.play(options);
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -28,4 +27,3 @@ public struct DamageEventData
 
 	public Vector3? ContactPoint { get; set; }
 }
-#endif

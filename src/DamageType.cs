@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// What dealt a hit to a world object; listeners tell kills apart by it (friendly fire scores no
 /// points, the level celebration clears blocks without side effects).
@@ -14,4 +13,3 @@ public enum DamageType
 	FriendlyFire,
 	LevelCelebration
 }
-#endif

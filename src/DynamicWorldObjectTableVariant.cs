@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// Names a DynamicWorldObjectTable: the objects marked with a variant may be swapped by dynamic
 /// difficulty for an entry of that table.
@@ -13,4 +12,3 @@ public enum DynamicWorldObjectTableVariant
 	D,
 	E
 }
-#endif

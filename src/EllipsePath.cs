@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -19,4 +18,3 @@ public class EllipsePath : MonoBehaviour
 		return (Vector2)transform.position + new Vector2(Mathf.Cos(angle) * m_radii.x, Mathf.Sin(angle) * m_radii.y);
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// The cells a world object covers, columns first: _4x3 is 4 columns wide and 3 rows high (see
 /// WorldObjectVisualDefinition.NUM_COLUMNS and NUM_ROWS). Invalid is 0, so the editor steps through
@@ -22,4 +21,3 @@ public enum Footprint
 
 	FullClear = _1x1
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// The kingdoms of the map; the names are also the keys of the per-kingdom AB values.
 /// </summary>
@@ -16,4 +15,3 @@ public enum KingdomType
 	Realm,
 	ComingSoon
 }
-#endif

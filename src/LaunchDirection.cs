@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// Direct launches toward the touch; Inverse launches away from it (a touch below the paddle).
 /// </summary>
@@ -7,4 +6,3 @@ public enum LaunchDirection
 	Direct = 0,
 	Inverse
 }
-#endif

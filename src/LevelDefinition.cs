@@ -169,7 +169,7 @@ public class LevelDefinition : ISortable
 
 	public override string ToString()
 	{
-		return string.Format("[LevelDefinition: UniqueID={0}, ObjectName={1}, LevelType={2}, Index={3}, DisplayIndex={4}, ResourceID={5}]", m_unique_id, m_object_name, m_level_type, Index, DisplayIndex, m_resource_id);
+		return string.Format("[LevelDefinition: UniqueID={0}, ObjectName={1}, LevelType={2}, Index={3}, DisplayIndex={4}, ResourceID={5}]", m_unique_id, m_object_name, m_level_type, Index, DisplayIndex, m_resource_id != null ? m_resource_id.ID : 0);
 	}
 
 	private LevelBase get_loaded_level()

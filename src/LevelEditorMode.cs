@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// Design places world objects, Enemy draws patrol waypoints for the selected enemy, Art only shows
 /// the grid.
@@ -9,4 +8,3 @@ public enum LevelEditorMode
 	Enemy,
 	Art
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// Why a level was left; listeners turn it into the matching PlayerResourceSource or metric.
 /// </summary>
@@ -11,4 +10,3 @@ public enum LevelQuitSource
 	LevelFailed,
 	LevelRetry
 }
-#endif

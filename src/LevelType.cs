@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// Enum.GetValues lists Invalid (-1) last, so UnlockLevel and Invalid are the last two values;
 /// keep UnlockLevel the highest.
@@ -14,4 +13,3 @@ public enum LevelType
 	DestroyBoss,
 	UnlockLevel
 }
-#endif

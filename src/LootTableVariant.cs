@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// Loot table groups. Each band counts up from its first value, and ScoreManager and
 /// LevelCelebration step through the celebration bands with ++ (one variant per spare ball or per
@@ -26,4 +25,3 @@ public enum LootTableVariant
 	Celebration_Explosion_D,
 	Celebration_Explosion_E
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using UnityEngine;
 
 /// <summary>
@@ -20,4 +19,3 @@ public class MeshAnimated : MonoBehaviour
 	/// </summary>
 	public Transform ProjectileLaunchTransform { get { return m_projectile_launch_transform; } }
 }
-#endif

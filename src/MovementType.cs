@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// How an AIStateMovement moves its enemy: Patrol walks the enemy's waypoints cell by cell, there
 /// and back.
@@ -9,4 +8,3 @@ public enum MovementType
 
 	Patrol = 0
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -133,4 +132,3 @@ public class PathBaseSimple
 		return m_points[m_points.Count - 1];
 	}
 }
-#endif

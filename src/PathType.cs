@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// How a PathBaseSimple runs through its points: LinearUniform along the straight segments at one
 /// speed, Bezier along the curve the points are the control points of.
@@ -8,4 +7,3 @@ public enum PathType
 	LinearUniform,
 	Bezier
 }
-#endif

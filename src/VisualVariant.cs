@@ -1,4 +1,3 @@
-#if WIP_G
 /// <summary>
 /// Which look of a world object's visual definition is used; Invalid falls back to the first
 /// variant the definition has.
@@ -12,4 +11,3 @@ public enum VisualVariant
 	C,
 	D
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 /// <summary>
 /// How many hits a world object takes: the value of a number is its hit points, so (int)Vitality is
 /// the full HP and Invulnerable (0) never loses any. VariantA and VariantB are placeholders that are
@@ -27,4 +26,3 @@ public enum Vitality
 
 	MAX_FLAGS
 }
-#endif

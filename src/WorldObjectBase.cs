@@ -7,8 +7,8 @@ using UnityEngine;
 /// Something on the level grid that balls and projectiles hit: a brick as it is, and the base of
 /// every other world object. It covers the cells of its footprint, has as many hit points as its
 /// vitality says (Invulnerable has none and takes no damage), and is murdered when they run out:
-/// its on_murder runs, listeners hear on_world_object_murder_complete_event, and it leaves the grid
-/// and goes back to the pool. WorldObjectManager places, spawns and removes it.
+/// its on_murder runs, it leaves the grid, listeners hear on_world_object_murder_complete_event,
+/// and it goes back to the pool. WorldObjectManager places, spawns and removes it.
 /// </summary>
 public class WorldObjectBase : MonoBehaviour, IPoolResource
 {
@@ -322,8 +322,8 @@ public class WorldObjectBase : MonoBehaviour, IPoolResource
 	}
 
 	/// <summary>
-	/// The end of the object: on_murder runs, the listeners hear it while the object is still in
-	/// place, then it leaves the grid and goes back to the pool. Runs once.
+	/// The end of the object: on_murder runs (still in place), the object leaves the grid and play,
+	/// and then the listeners hear of it. Runs once.
 	/// </summary>
 	protected void murder(DamageEventData damage_event_data)
 	{
@@ -337,13 +337,13 @@ public class WorldObjectBase : MonoBehaviour, IPoolResource
 		CurrentHP = 0;
 
 		on_murder(damage_event_data);
+		gameObject.SetActive(false);
 
 		if (on_world_object_murder_complete_event != null)
 		{
 			on_world_object_murder_complete_event(damage_event_data);
 		}
 
-		gameObject.SetActive(false);
 		return_to_pool();
 	}
 

@@ -192,11 +192,11 @@ public class WorldObjectManager : MonoBehaviourSingleton<WorldObjectManager>
 	}
 
 	/// <summary>
-	/// Dooms every object that can be destroyed.
+	/// Dooms every object of the level, invulnerable ones too.
 	/// </summary>
 	public void doom_all_world_objects(DamageType damage_type)
 	{
-		foreach (WorldObjectBase world_object in get_world_objects(x => x.Vitality != Vitality.Invulnerable))
+		foreach (WorldObjectBase world_object in get_world_objects(x => true))
 		{
 			doom_world_object(world_object, damage_type);
 		}

@@ -50,7 +50,10 @@ namespace UnityEngine {
 
 		/// <summary>Destroys every object and resets the clock: a fresh start for a test.</summary>
 		public static void reset() {
-			foreach (var go in s_objects.ToArray()) { if (go.transform.parent == null) { go.destroy_now(); } }
+			// Objects made while others are destroyed (a singleton asked for in OnDestroy) go in a later pass.
+			for (int pass = 0; pass < 10 && s_objects.Count > 0; pass++) {
+				foreach (var go in s_objects.ToArray()) { if (go.transform.parent == null) { go.destroy_now(); } }
+			}
 			s_objects.Clear(); s_coroutines.Clear(); s_destroys.Clear(); s_invokes.Clear();
 			s_fixed_accumulator = 0;
 			Time.reset();

@@ -135,7 +135,7 @@ namespace UnityEngine {
 				return dst;
 			}
 			if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsValueType || (t.IsValueType && !t.IsPrimitive)) {
-				object copy = t.IsValueType ? value : Activator.CreateInstance(t, true);
+				object copy = t.IsValueType ? value : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				copy_serialized(value, copy, map);
 				return copy;
 			}

@@ -1,0 +1,9 @@
+/// <summary>Where in the game an interstitial ad may be shown.</summary>
+public enum InterstitialPlacement {
+	Debug,
+	GameStart,
+	Idle,
+	LevelAttempt,
+	LevelComplete,
+	QuitGame
+}

@@ -1,0 +1,30 @@
+#if WIP_I
+using UnityEngine;
+
+/// <summary>
+/// Points at the starter pack button the first time it appears on the map.
+/// </summary>
+public class TutorialStarterPack : TutorialBase
+{
+	public static void register()
+	{
+		ScreenMap.on_button_refresh_event -= on_button_refresh_listener;
+		ScreenMap.on_button_refresh_event += on_button_refresh_listener;
+	}
+
+	private static void on_button_refresh_listener()
+	{
+		if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>())
+		{
+			return;
+		}
+
+		Transform target = MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenMap>().TransformStarterPack;
+
+		if (target.gameObject.activeInHierarchy)
+		{
+			show<TutorialStarterPack>(target);
+		}
+	}
+}
+#endif

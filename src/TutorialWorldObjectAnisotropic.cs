@@ -1,0 +1,23 @@
+#if WIP_I
+using UnityEngine;
+
+/// <summary>
+/// Introduces the anisotropic block (hit only from some sides) in the first level that holds one.
+/// </summary>
+public class TutorialWorldObjectAnisotropic : TutorialBase
+{
+	public static void register()
+	{
+		LevelManager.on_level_setup_complete_event -= on_level_setup_complete_listener;
+		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
+	}
+
+	private static void on_level_setup_complete_listener()
+	{
+		if (level_has(x => x.WorldObjectType == WorldObjectType.Anisotropic))
+		{
+			show<TutorialWorldObjectAnisotropic>();
+		}
+	}
+}
+#endif

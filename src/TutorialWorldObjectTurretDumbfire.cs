@@ -1,0 +1,32 @@
+#if WIP_I
+using UnityEngine;
+
+/// <summary>
+/// Introduces the turret that fires straight ahead in the first level that holds one.
+/// </summary>
+public class TutorialWorldObjectTurretDumbfire : TutorialBase
+{
+	public static void register()
+	{
+		LevelManager.on_level_setup_complete_event -= on_level_setup_complete_listener;
+		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
+	}
+
+	private static void on_level_setup_complete_listener()
+	{
+		if (level_has(x => x is WorldObjectTurret && !is_homing((WorldObjectTurret)x)))
+		{
+			show<TutorialWorldObjectTurretDumbfire>();
+		}
+	}
+
+	/// <summary>
+	/// A homing turret aims at the player (where the paddle is, or was at launch).
+	/// </summary>
+	private static bool is_homing(WorldObjectTurret turret)
+	{
+		ProjectileTargetType target_type = turret.ProjectileLauncherData.ProjectileTargetType;
+		return target_type == ProjectileTargetType.Player || target_type == ProjectileTargetType.PlayerPositionAtLaunch;
+	}
+}
+#endif
