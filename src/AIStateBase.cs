@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -172,4 +171,3 @@ public class AIStateBase : MonoBehaviour
 		m_projectile_launcher_data = GetComponent<ProjectileLauncherData>();
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -25,4 +24,3 @@ public class AIStateHitReflection : AIStateBase
 		return m_boost;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -171,4 +170,3 @@ public class AIStateMachine : MonoBehaviour, IPoolResource
 		m_states = GetComponentsInChildren<AIStateBase>(true);
 	}
 }
-#endif

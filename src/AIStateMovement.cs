@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -139,4 +138,3 @@ public class AIStateMovement : AIStateBase
 		m_is_stepping = false;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -320,4 +319,3 @@ public class Ball : MonoBehaviour, IPoolResource
 		m_collider = GetComponent<Collider2D>();
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -29,4 +28,3 @@ public class Cell
 	/// </summary>
 	public bool IsRoot { get { return WorldObject != null && WorldObject.RootCell == this; } }
 }
-#endif

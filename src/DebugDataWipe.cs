@@ -1,4 +1,3 @@
-#if WIP_H
 using System.IO;
 using UnityEngine;
 
@@ -25,4 +24,3 @@ public class DebugDataWipe : MonoBehaviour {
 		Application.Quit();
 	}
 }
-#endif

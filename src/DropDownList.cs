@@ -1,4 +1,3 @@
-#if WIP_I
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,4 +29,3 @@ public class DropDownList : MonoBehaviour
 		}
 	}
 }
-#endif

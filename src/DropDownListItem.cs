@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -28,4 +27,3 @@ public class DropDownListItem : MonoBehaviour
 		}
 	}
 }
-#endif

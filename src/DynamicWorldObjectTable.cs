@@ -1,4 +1,3 @@
-#if WIP_F
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -66,4 +65,3 @@ public class DynamicWorldObjectTable : MonoBehaviour
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -16,4 +15,3 @@ public class DynamicWorldObjectTableEntryData : MonoBehaviour
 		m_variant = data.DynamicWorldObjectTableVariant;
 	}
 }
-#endif

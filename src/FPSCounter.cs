@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -47,4 +46,3 @@ public class FPSCounter : MonoBehaviour
 		LowestFPS = float.MaxValue;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using UnityEngine;
 
@@ -72,4 +71,3 @@ public abstract class FlyoffBase : MonoBehaviour
 		}, m_duration);
 	}
 }
-#endif

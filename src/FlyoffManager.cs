@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,19 +64,19 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 
 	/// <summary>
 	/// Sends the amount of the resource from a popup's origin to its counter after delay seconds;
-	/// the counter is brought in front of the popup meanwhile. Returns the seconds until the last
-	/// flyoff arrives, delay included.
+	/// the counter is brought in front of the popup until it has counted the amount and the popup
+	/// has closed. Returns the seconds until the last flyoff arrives, delay included.
 	/// </summary>
 	public float show_popup_resource_flyoffs(PopupBase popup, PlayerResourceType resource_type, int amount, float delay, Transform origin)
 	{
 		switch (resource_type)
 		{
 			case PlayerResourceType.CurrencyPremium:
-				return send<FlyoffPopupCurrencyPremium00, FlyoffPopupCurrencyPremium01>(resource_type, amount, delay, origin, true);
+				return send<FlyoffPopupCurrencyPremium00, FlyoffPopupCurrencyPremium01>(resource_type, amount, delay, origin, popup);
 			case PlayerResourceType.Lives:
-				return send<FlyoffPopupLives, FlyoffPopupLives>(resource_type, amount, delay, origin, true);
+				return send<FlyoffPopupLives, FlyoffPopupLives>(resource_type, amount, delay, origin, popup);
 			default:
-				return send<FlyoffPopupPowerUp, FlyoffPopupPowerUp>(resource_type, amount, delay, origin, true);
+				return send<FlyoffPopupPowerUp, FlyoffPopupPowerUp>(resource_type, amount, delay, origin, popup);
 		}
 	}
 
@@ -94,16 +93,17 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 
 		FlyoffBase prefab_flyoff = get_flyoff<T>();
 		PlayerResourceType resource_type = prefab_flyoff != null ? prefab_flyoff.PlayerResourceType : PlayerResourceType.Invalid;
-		float duration = send<T, T>(resource_type, amount, delay, origin, false);
+		float duration = send<T, T>(resource_type, amount, delay, origin, null);
 
 		Destroy(origin.gameObject, duration + 0.1f);
 	}
 
 	/// <summary>
 	/// Sends min(amount, MAX_FLYOFFS) flyoffs, alternating between the two types, to the counter
-	/// of the resource; the counter waits (paused) until the last arrives.
+	/// of the resource; the counter waits (paused) until the last arrives. Sent from a popup, the
+	/// counter comes in front of it.
 	/// </summary>
-	private float send<T0, T1>(PlayerResourceType resource_type, int amount, float delay, Transform origin, bool to_foreground) where T0 : FlyoffBase where T1 : FlyoffBase
+	private float send<T0, T1>(PlayerResourceType resource_type, int amount, float delay, Transform origin, PopupBase popup) where T0 : FlyoffBase where T1 : FlyoffBase
 	{
 		int count = Mathf.Clamp(Mathf.Abs(amount), 1, MAX_FLYOFFS);
 		float duration = get_flyoff_duration<T0>(count);
@@ -118,15 +118,15 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 
 		if (widget != null && !widget.Paused)
 		{
-			widget.pause(to_foreground ? Mathf.Max(delay, 0.01f) : -1f);
+			widget.pause(popup != null ? Mathf.Max(delay, 0.01f) : -1f);
 		}
 
-		StartCoroutine(send_coroutine<T0, T1>(count, delay, origin, widget, to_foreground));
+		StartCoroutine(send_coroutine<T0, T1>(count, delay, origin, widget, popup));
 
 		return delay + duration;
 	}
 
-	private IEnumerator send_coroutine<T0, T1>(int count, float delay, Transform origin, WidgetPlayerResource widget, bool restore_parent) where T0 : FlyoffBase where T1 : FlyoffBase
+	private IEnumerator send_coroutine<T0, T1>(int count, float delay, Transform origin, WidgetPlayerResource widget, PopupBase popup) where T0 : FlyoffBase where T1 : FlyoffBase
 	{
 		if (delay > 0f)
 		{
@@ -176,11 +176,11 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 			widget.unpause();
 		}
 
-		if (restore_parent)
+		if (popup != null)
 		{
 			yield return null;
 
-			while (widget.IsDisplayUpdating)
+			while (widget.IsDisplayUpdating || popup.IsShowing)
 			{
 				yield return null;
 			}
@@ -231,4 +231,3 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		return camera != null ? camera : Camera.main;
 	}
 }
-#endif

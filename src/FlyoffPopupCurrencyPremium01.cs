@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A gem flying from a popup to the gem counter; sent in turn with the 00 look.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffPopupCurrencyPremium01 : FlyoffBase
 		get { return PlayerResourceType.CurrencyPremium; }
 	}
 }
-#endif

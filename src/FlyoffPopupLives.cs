@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A life flying from a popup to the lives counter.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffPopupLives : FlyoffBase
 		get { return PlayerResourceType.Lives; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A video point flying to the points bar of the videos popup.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffPopupPoints : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A bonus video point flying to the bonus bar of the videos popup.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffPopupPointsBonus : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

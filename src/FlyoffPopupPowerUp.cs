@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A power-up rising from a popup (power-ups have no counter to fly to).
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffPopupPowerUp : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A gem flying from where it was looted to the gem counter.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffScreenCurrencyPremium : FlyoffBase
 		get { return PlayerResourceType.CurrencyPremium; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A ball left at the end of a level flying off to be counted.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffScreenLevelBall : FlyoffBase
 		get { return PlayerResourceType.LevelBalls; }
 	}
 }
-#endif

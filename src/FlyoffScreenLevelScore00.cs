@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// Score flying to the score counter (first look).
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffScreenLevelScore00 : FlyoffBase
 		get { return PlayerResourceType.LevelScore; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// Score flying to the score counter (second look).
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffScreenLevelScore01 : FlyoffBase
 		get { return PlayerResourceType.LevelScore; }
 	}
 }
-#endif

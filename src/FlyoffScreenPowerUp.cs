@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A power-up flying off the playfield.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffScreenPowerUp : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A text that drops from its origin (a resource spent).
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffTextDown : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

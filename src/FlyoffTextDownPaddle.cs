@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A text that drops from the paddle (loot caught).
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffTextDownPaddle : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// A text that rises from its origin.
 /// </summary>
@@ -9,4 +8,3 @@ public class FlyoffTextUp : FlyoffBase
 		get { return PlayerResourceType.Invalid; }
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -98,4 +97,3 @@ public class GCPopupList : MonoBehaviour
 		value = item;
 	}
 }
-#endif

@@ -113,8 +113,8 @@ public static class GameHelper {
 	}
 
 	/// <summary>The T on each direct child of the parent, ordered by object name.</summary>
-	public static T[] get_sorted_components_in_direct_children<T>(Transform parent, bool include_inactive = true) where T : Component {
-		return sort_by_name(get_components_in_direct_children<T>(parent, include_inactive));
+	public static T[] get_sorted_components_in_direct_children<T>(Component parent, bool include_inactive = true) where T : Component {
+		return sort_by_name(get_components_in_direct_children<T>(parent.transform, include_inactive));
 	}
 
 	static T[] sort_by_name<T>(T[] components) where T : Component {

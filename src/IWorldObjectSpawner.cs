@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 
 /// <summary>
@@ -8,4 +7,3 @@ public interface IWorldObjectSpawner
 {
 	List<WorldObjectSaveDataSpawnable> SpawnableData { get; }
 }
-#endif

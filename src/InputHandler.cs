@@ -1,4 +1,4 @@
-#if WIP_I
+using CyveTor;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -110,4 +110,3 @@ public class InputHandler : MonoBehaviourSingleton<InputHandler>
 		InputManager.OnTouchResultEvent -= on_touch_result_listener;
 	}
 }
-#endif

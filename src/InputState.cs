@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// What the player's finger is doing, as InputHandler reads it each frame.
 /// </summary>
@@ -39,4 +38,3 @@ public enum InputState
 	/// </summary>
 	SwipeRelease
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -59,4 +58,3 @@ public class KingdomDefinition : ISortable
 		return m_visual_definitions.Find(x => x != null && x.WorldObjectType == world_object_type && x.Footprint == footprint && x.VitalityVariant == vitality_variant);
 	}
 }
-#endif

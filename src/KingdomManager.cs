@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -117,4 +116,3 @@ public class KingdomManager : MonoBehaviourSingleton<KingdomManager>
 		LevelManager.on_level_progression_event += on_level_progression_listener;
 	}
 }
-#endif

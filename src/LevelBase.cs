@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -114,4 +113,3 @@ public class LevelBase : MonoBehaviour
 		ObjectiveBase.on_objective_completed_event -= on_objective_completed_listener;
 	}
 }
-#endif

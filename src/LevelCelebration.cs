@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -187,4 +186,3 @@ public class LevelCelebration : MonoBehaviour
 		ExplosionsRemaining = 0;
 	}
 }
-#endif

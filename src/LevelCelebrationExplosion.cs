@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using UnityEngine;
 
@@ -43,4 +42,3 @@ public class LevelCelebrationExplosion : MonoBehaviour
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -189,4 +188,3 @@ public class LevelDefinition : ISortable
 		return null;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,4 +15,3 @@ public class LootEventData
 
 	public Vector3 WorldPosition { get; set; }
 }
-#endif

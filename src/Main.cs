@@ -413,8 +413,13 @@ public class Main : MonoBehaviourSingleton<Main> {
 		GameNotificationManager.Instance.check_for_push_notification_rewards();
 
 		GameHelper.wait_to_call(this, () => {
-			Debug.Log("--- Game Initialized ---", this);
+			UnityEngine.Debug.Log("--- Game Initialized ---", this);
 		}, 0);
+	}
+
+	void showDebugPanel(bool show) {
+		WidgetDebug widget_debug = FindObjectOfType<WidgetDebug>();
+		if (show && widget_debug != null) { widget_debug.toggle_visibility(); }
 	}
 
 	void Awake() {

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -60,4 +59,3 @@ public class MovingObjectBase : MonoBehaviour
 		m_transform = transform;
 	}
 }
-#endif

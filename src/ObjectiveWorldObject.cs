@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -48,4 +47,3 @@ public abstract class ObjectiveWorldObject : ObjectiveBase
 		TotalTargetCount = m_targets.Count;
 	}
 }
-#endif

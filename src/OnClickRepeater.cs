@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -48,4 +47,3 @@ public class OnClickRepeater : MonoBehaviour
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using UnityEngine;
 
 /// <summary>
@@ -194,4 +193,3 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
 		BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -40,4 +39,3 @@ public abstract class PopupFacebookScrollable : PopupScrollable
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -112,4 +111,3 @@ public class PopupFacebookSendGifts : PopupFacebookScrollable
 		return data.ToArray();
 	}
 }
-#endif

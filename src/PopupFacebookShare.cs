@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -65,4 +64,3 @@ public class PopupFacebookShare : PopupBase
 		m_label_description.text = m_options.Description;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using UnityEngine;
 
@@ -61,4 +60,3 @@ public class PopupGemSale : PopupBase
 		}
 	}
 }
-#endif

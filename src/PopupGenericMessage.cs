@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -49,4 +48,3 @@ public class PopupGenericMessage : PopupBase
 		m_seconds = m_dismiss_delay;
 	}
 }
-#endif

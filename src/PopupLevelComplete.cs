@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -48,4 +47,3 @@ public class PopupLevelComplete : PopupBase
 		m_widget_score_tier.populate(level.ScoreDefinition.get_score_tier(score));
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -63,4 +62,3 @@ public class PopupLevelFailed : PopupBase
 		m_label_title.text = level_definition.DisplayName;
 	}
 }
-#endif

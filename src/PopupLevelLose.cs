@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -14,4 +13,3 @@ public class PopupLevelLose : PopupTimed
 		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelFailed>().show();
 	}
 }
-#endif

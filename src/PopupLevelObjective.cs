@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -42,4 +41,3 @@ public class PopupLevelObjective : PopupBase
 		Main.unpause_world(this);
 	}
 }
-#endif

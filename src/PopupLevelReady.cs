@@ -1,4 +1,3 @@
-#if WIP_I
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -88,4 +87,3 @@ public class PopupLevelReady : PopupBase
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -23,4 +22,3 @@ public class PopupLevelWon : PopupTimed
 		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelComplete>().show();
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -94,4 +93,3 @@ public class PopupLives : PopupProducts
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_H
 using System;
 using UnityEngine;
 
@@ -45,4 +44,3 @@ public abstract class ProductBase : MonoBehaviour {
 		if (on_purchased_event != null) { on_purchased_event(this); }
 	}
 }
-#endif

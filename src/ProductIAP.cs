@@ -1,4 +1,3 @@
-#if WIP_H
 using UnityEngine;
 
 /// <summary>
@@ -48,4 +47,3 @@ public abstract class ProductIAP : ProductBase {
 		Offer.unlock_from_purchase();
 	}
 }
-#endif

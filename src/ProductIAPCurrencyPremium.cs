@@ -1,4 +1,3 @@
-#if WIP_H
 using UnityEngine;
 
 /// <summary>
@@ -25,4 +24,3 @@ public class ProductIAPCurrencyPremium : ProductIAP {
 	public bool IsOnSale { get { return m_is_on_sale; } }
 	public int Amount { get { return Offer.get_num_consumables(); } }
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_H
 using System;
 using UnityEngine;
 
@@ -26,4 +25,3 @@ public class ProductIAPLivesMax : ProductIAP {
 		return variant;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_H
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -91,4 +90,3 @@ public class ProductManager : MonoBehaviourSingleton<ProductManager> {
 		return pack.Amount > 0 ? pack.Price / pack.Amount : 0f;
 	}
 }
-#endif

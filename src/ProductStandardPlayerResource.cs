@@ -1,4 +1,3 @@
-#if WIP_H
 using UnityEngine;
 
 /// <summary>
@@ -39,4 +38,3 @@ public class ProductStandardPlayerResource : ProductBase {
 		MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(m_amount, PlayerResourceSource.Shop);
 	}
 }
-#endif

@@ -117,7 +117,7 @@ public class ProjectileManager: MonoBehaviourSingleton<ProjectileManager>
 
   /* Public Spawn Method */
 
-  public List<ProjectileBase> spawn_projectiles(ProjectileLauncherData launcher_data, Vector3 origin_position, SpawnSource source)
+  public List<ProjectileBase> spawn_projectiles(ProjectileLauncherData launcher_data, Vector3 origin_position, SpawnSource source = SpawnSource.Normal)
   {
     //check to see if ProjectileLauncherData is set
     if (launcher_data == null)

@@ -1,4 +1,3 @@
-#if WIP_B2
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -287,4 +286,3 @@ public static class Statistics {
 
 	#endregion
 }
-#endif

@@ -25,7 +25,7 @@ public class StatusEffectController
 		private StatusEffectSource m_source = StatusEffectSource.Invalid;
 
 		[SerializeField]
-		private StatusEffectType m_effect_type = global::StatusEffectType.Invalid;
+		private StatusEffectType m_effect_type = StatusEffectType.Invalid;
 
 		[SerializeField]
 		private SoundType m_sound_type = SoundType.Invalid;
@@ -189,7 +189,7 @@ public class StatusEffectController
 					var dissipate_percent = Mathf.Clamp01(1f - ((percentage_remaining - m_slow_dissipate_begin_percent) / (1f - m_slow_dissipate_begin_percent)));
 					slow_factor *= (1f - (effect.Value * dissipate_percent));
 				}
-				else if( effect.Description.StatusEffectType == global::StatusEffectType.SlowField ){
+				else if( effect.Description.StatusEffectType == StatusEffectType.SlowField ){
 					// An open-ended field applies its full value with no fade.
 					if( effect.Duration == -1 ){
 						slow_factor *= (1f - effect.Value);

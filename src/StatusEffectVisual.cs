@@ -1,4 +1,3 @@
-#if WIP_G
 using System.Collections;
 using UnityEngine;
 
@@ -52,4 +51,3 @@ public class StatusEffectVisual : MonoBehaviour, IPoolResource
 		MonoBehaviourSingleton<ResourceManager>.Instance.return_to_pool(this);
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -16,4 +15,3 @@ public class Toaster : MonoBehaviour
 		}
 	}
 }
-#endif

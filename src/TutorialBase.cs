@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using UnityEngine;
 
@@ -99,4 +98,3 @@ public abstract class TutorialBase : MonoBehaviour
 		}
 	}
 }
-#endif

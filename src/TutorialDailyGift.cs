@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -27,4 +26,3 @@ public class TutorialDailyGift : TutorialBase
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -102,4 +101,3 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 		TutorialBase.on_tutorial_dismiss_event -= on_tutorial_dismiss_listener;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -20,4 +19,3 @@ public class TutorialWorldObjectElemental : TutorialBase
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 /// <summary>
 /// Introduces the switch. It has no prefab of its own, so nothing shows it; the metrics know it by
 /// name.
@@ -6,4 +5,3 @@
 public class TutorialWorldObjectSwitch : TutorialBase
 {
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -29,4 +28,3 @@ public class TutorialWorldObjectTurretHoming : TutorialBase
 		return target_type == ProjectileTargetType.Player || target_type == ProjectileTargetType.PlayerPositionAtLaunch;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -308,4 +307,3 @@ public abstract class UIBase : MonoBehaviour
 		}
 	}
 }
-#endif

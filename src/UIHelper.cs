@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -167,4 +166,3 @@ public static class UIHelper
 		}
 	}
 }
-#endif

@@ -1,4 +1,4 @@
-#if WIP_I
+using CyveTor;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -182,4 +182,3 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 		NGUITools.SetActive(m_faded_background, false);
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -192,4 +191,3 @@ public class UIScrollableBase : MonoBehaviour
 		return offset;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using UnityEngine;
 
 /// <summary>
@@ -62,4 +61,3 @@ public class VisualEffectBase : MonoBehaviour, IPoolResource
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -118,4 +117,3 @@ public class VisualEffectsManager : MonoBehaviourSingleton<VisualEffectsManager>
 		MonoBehaviourSingleton<VisualEffectsManager>.Instance = this;
 	}
 }
-#endif

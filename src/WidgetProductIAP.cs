@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using UnityEngine;
 
@@ -49,4 +48,3 @@ public class WidgetProductIAP : WidgetProductBase
 		Product.purchase();
 	}
 }
-#endif

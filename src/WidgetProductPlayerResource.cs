@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -38,4 +37,3 @@ public class WidgetProductPlayerResource : WidgetProductBase
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -37,4 +36,3 @@ public class WidgetScoreTier : MonoBehaviour
 		}
 	}
 }
-#endif

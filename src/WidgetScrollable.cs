@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -19,4 +18,3 @@ public abstract class WidgetScrollable : MonoBehaviour
 	/// </summary>
 	public abstract void refresh();
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_I
 using UnityEngine;
 
 /// <summary>
@@ -80,4 +79,3 @@ public class WidgetScrollableFacebook : WidgetScrollable
 		refresh();
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -48,4 +47,3 @@ public class WorldObjectAnisotropic : WorldObjectBase
 		return m_anisotropic_direction != WorldObjectDirection.None;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -581,4 +580,3 @@ public class WorldObjectBase : MonoBehaviour, IPoolResource
 		m_mesh_animated = GetComponentInChildren<MeshAnimated>(true);
 	}
 }
-#endif

@@ -37,7 +37,7 @@ public class WorldObjectBossDragon : WorldObjectEnemy
   {
     get
     {
-      return global::WorldObjectType.BossDragon;
+      return WorldObjectType.BossDragon;
     }
   }
 
@@ -60,7 +60,7 @@ public class WorldObjectBossDragon : WorldObjectEnemy
     Vector3 position = new Vector3(0, LevelManager.Instance.EdgeTop.transform.position.y);
     ProjectileManager.Instance.spawn_projectiles(launcher_data,
                                                  position, 
-                                                 global::SpawnSource.Normal);
+                                                 SpawnSource.Normal);
   }
 
   /// <summary>

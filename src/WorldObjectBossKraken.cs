@@ -20,7 +20,7 @@ public class WorldObjectBossKraken : WorldObjectEnemy
   {
     get
     {
-      return global::WorldObjectType.BossKraken;
+      return WorldObjectType.BossKraken;
     }
   }
 

@@ -22,7 +22,7 @@ public class WorldObjectBossMinotaur : WorldObjectEnemy
   {
     get
     {
-      return global::WorldObjectType.BossMinotaur;
+      return WorldObjectType.BossMinotaur;
     }
   }
 

@@ -13,7 +13,7 @@ public class WorldObjectBossSlime : WorldObjectBossSlimeBase
   {
     get
     {
-      return global::WorldObjectType.BossSlime;
+      return WorldObjectType.BossSlime;
     }
   }
 

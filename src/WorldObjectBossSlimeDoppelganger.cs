@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -90,4 +89,3 @@ public class WorldObjectBossSlimeDoppelganger : WorldObjectBossSlimeBase
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using UnityEngine;
 
 /// <summary>
@@ -14,12 +13,11 @@ public class WorldObjectElemental : WorldObjectBase
 	public PlayerResourceType PowerUpType { get { return m_power_up_type; } }
 
 	/// <summary>
-	/// The save data reports anything that is not a power-up as Invalid, which does not suit.
+	/// Only a real power-up suits; the save data reports anything below the power-ups as Invalid.
 	/// </summary>
 	protected override bool apply_sub_class_data(WorldObjectSaveData data)
 	{
 		m_power_up_type = data.PowerUpType;
-		return m_power_up_type != PlayerResourceType.Invalid;
+		return m_power_up_type > PlayerResourceType.PowerUpInvalid;
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -320,4 +319,3 @@ public class WorldObjectManager : MonoBehaviourSingleton<WorldObjectManager>
 		m_ai_definitions = GetComponentsInChildren<WorldObjectAIDefinition>(true);
 	}
 }
-#endif

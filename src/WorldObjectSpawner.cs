@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -122,4 +121,3 @@ public class WorldObjectSpawner : WorldObjectBase, IWorldObjectSpawner
 		}
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -102,4 +101,3 @@ public class WorldObjectTravelerSpawner
 		m_travelers.Clear();
 	}
 }
-#endif

@@ -41,7 +41,6 @@ public class EconomyTests : EngineTest {
 		Assert.DoesNotContain(lines, x => x.Contains("Economy Done"));
 	}
 
-#if WIP_H
 	/// <summary>A PlayerResourceManager holding the resources, uncapped, set up and loaded as Main does.</summary>
 	static PlayerResourceManager make_player_resources(params PlayerResourceType[] types) {
 		GameObject root = new GameObject("PlayerResourceManager");
@@ -163,5 +162,4 @@ public class EconomyTests : EngineTest {
 			Assert.InRange(notification.FireTime.Hour, 9, 21);
 		}
 	}
-#endif
 }

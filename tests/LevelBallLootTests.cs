@@ -1,13 +1,35 @@
-#if WIP_G
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Retro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Balls, a level's score tier and loot, through the game's own classes.</summary>
 public class LevelBallLootTests : EngineTest {
 	const int BALL_RESOURCE_ID = 900050;
+
+	/// <summary>
+	/// The game's managers subscribe to static events once per session and never leave; a session
+	/// per test means dropping the listeners of objects that earlier tests destroyed.
+	/// </summary>
+	public LevelBallLootTests() {
+		foreach (Type type in typeof(BallManager).Assembly.GetTypes()) {
+			if (type.ContainsGenericParameters) { continue; }
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (field.IsInitOnly || !typeof(Delegate).IsAssignableFrom(field.FieldType)) { continue; }
+				Delegate listeners = (Delegate)field.GetValue(null);
+				if (listeners == null) { continue; }
+				Delegate kept = null;
+				foreach (Delegate listener in listeners.GetInvocationList()) {
+					UnityEngine.Object owner = listener.Target as UnityEngine.Object;
+					if (listener.Target is UnityEngine.Object && owner == null) { continue; }
+					kept = Delegate.Combine(kept, listener);
+				}
+				field.SetValue(null, kept);
+			}
+		}
+	}
 
 	/// <summary>Sets a serialized field (or an auto property's private setter) as a prefab would.</summary>
 	static void set(object target, string name, object value) {
@@ -82,6 +104,18 @@ public class LevelBallLootTests : EngineTest {
 		return level_manager;
 	}
 
+	/// <summary>The ball manager, its balls made from BALL_RESOURCE_ID.</summary>
+	static BallManager make_ball_manager() {
+		var go = new GameObject("BallManager");
+		go.SetActive(false);
+		BallManager ball_manager = go.AddComponent<BallManager>();
+		set(ball_manager, "m_ball_trajectory", child<BallTrajectory>(go.transform, "Trajectory", Vector3.zero));
+		set(ball_manager, "m_ball_resource_id", new ResourceID(BALL_RESOURCE_ID));
+		set(ball_manager, "m_ball_boost_decay_modifier", new DynamicDifficultyFloat("Ball Boost Decay", 0, 1f, 1f));
+		go.SetActive(true);
+		return ball_manager;
+	}
+
 	static Ball make_ball() {
 		var go = new GameObject("Ball");
 		go.AddComponent<Rigidbody2D>();
@@ -106,7 +140,7 @@ public class LevelBallLootTests : EngineTest {
 	}
 
 	[Fact]
-	public void ball_states_follow_the_launch_the_loss_and_the_respawn() {
+	public void ball_states_follow_the_launch_the_loss_the_respawn_and_the_quit() {
 		var level = new GameObject("Level").AddComponent<LevelBase>();
 		make_field(level, new LevelDefinition());
 		var player_resources = make_player_resources(PlayerResourceType.LevelBalls, PlayerResourceType.LevelScore, PlayerResourceType.Lives);
@@ -119,12 +153,7 @@ public class LevelBallLootTests : EngineTest {
 			MonoBehaviourSingleton<ResourceManager>.Instance.return_to_pool(pooled);
 		}
 
-		var ball_manager_object = new GameObject("BallManager");
-		ball_manager_object.SetActive(false);
-		BallManager ball_manager = ball_manager_object.AddComponent<BallManager>();
-		set(ball_manager, "m_ball_trajectory", child<BallTrajectory>(ball_manager_object.transform, "Trajectory", Vector3.zero));
-		set(ball_manager, "m_ball_resource_id", new ResourceID(BALL_RESOURCE_ID));
-		ball_manager_object.SetActive(true);
+		BallManager ball_manager = make_ball_manager();
 
 		var states = new List<BallState>();
 		var lost = new List<Ball>();
@@ -140,7 +169,7 @@ public class LevelBallLootTests : EngineTest {
 			Assert.NotNull(first);
 			Assert.False(first.Collider.enabled);
 
-			// Launched straight up it bounces off the top wall and falls past the paddle's side.
+			// Launched up and right it bounces off the right wall and the top and falls past the paddle.
 			ball_manager.debug_launch_ball(new Vector2(0.6f, 1f));
 			Assert.Equal(BallState.InPlay, ball_manager.BallState);
 			Assert.Equal(1, player_resources.get_amount(PlayerResourceType.LevelBalls));
@@ -154,12 +183,14 @@ public class LevelBallLootTests : EngineTest {
 			step_until(() => ball_manager.LaunchBall != null, 5f);
 			Assert.NotNull(ball_manager.LaunchBall);
 
-			// The last ball lost leaves the manager idle.
-			ball_manager.debug_launch_ball(new Vector2(0.6f, 1f));
-			step_until(() => lost.Count > 1, 10f);
-			Assert.Equal(2, lost.Count);
+			// Leaving the level puts the waiting ball away and leaves the manager idle.
+			Ball second = ball_manager.LaunchBall;
+			MonoBehaviourSingleton<LevelManager>.Instance.quit_level(LevelQuitSource.Button);
 			Assert.Equal(BallState.Idle, ball_manager.BallState);
+			Assert.Equal(BallState.Idle, states[states.Count - 1]);
 			Assert.Null(ball_manager.LaunchBall);
+			Assert.False(second.gameObject.activeSelf);
+			Assert.True(MonoBehaviourSingleton<ResourceManager>.Instance.resource_exists_in_pool(second));
 		}
 		finally {
 			BallManager.on_ball_state_changed_event -= on_state;
@@ -182,6 +213,7 @@ public class LevelBallLootTests : EngineTest {
 		var definition = new LevelDefinition();
 		set(definition, "m_unique_id", "TestLevel");
 		make_field(level, definition);
+		make_ball_manager();
 		var player_resources = make_player_resources(PlayerResourceType.LevelBalls, PlayerResourceType.LevelScore, PlayerResourceType.Lives);
 		player_resources.set_amount(PlayerResourceType.LevelBalls, 2, PlayerResourceSource.LevelSetup);
 
@@ -231,7 +263,9 @@ public class LevelBallLootTests : EngineTest {
 	public void loot_touching_the_paddle_pays_its_resources_and_points_once() {
 		var level = new GameObject("Level").AddComponent<LevelBase>();
 		make_field(level, new LevelDefinition());
-		var player_resources = make_player_resources(PlayerResourceType.CurrencyPremium, PlayerResourceType.LevelScore);
+		make_ball_manager();
+		var player_resources = make_player_resources(PlayerResourceType.CurrencyPremium, PlayerResourceType.LevelScore, PlayerResourceType.Lives);
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
 
 		// Each gem of loot is worth 50 points.
 		ScoreManager score_manager = MonoBehaviourSingleton<ScoreManager>.Instance;
@@ -251,6 +285,7 @@ public class LevelBallLootTests : EngineTest {
 		LootBase loot = loot_object.AddComponent<LootBase>();
 		loot.on_spawned(new LootTable.Entry(new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 2), 1), null, SpawnSource.Normal);
 
+		int gems = player_resources.get_amount(PlayerResourceType.CurrencyPremium);
 		var acquired = new List<LootEventData>();
 		Action<LootEventData> on_acquired = x => acquired.Add(x);
 		LootBase.on_loot_acquired_event += on_acquired;
@@ -265,7 +300,7 @@ public class LevelBallLootTests : EngineTest {
 			Assert.Single(acquired);
 			Assert.Same(loot, acquired[0].Loot);
 			Assert.Equal(PlayerResourceType.CurrencyPremium, acquired[0].PlayerResources[0].PlayerResourceType);
-			Assert.Equal(2, player_resources.get_amount(PlayerResourceType.CurrencyPremium));
+			Assert.Equal(gems + 2, player_resources.get_amount(PlayerResourceType.CurrencyPremium));
 			Assert.Equal(100, player_resources.get_amount(PlayerResourceType.LevelScore));
 		}
 		finally {
@@ -273,4 +308,3 @@ public class LevelBallLootTests : EngineTest {
 		}
 	}
 }
-#endif

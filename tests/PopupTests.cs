@@ -1,4 +1,3 @@
-#if WIP_I
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -108,4 +107,3 @@ public class PopupTests : EngineTest, IDisposable {
 		Assert.True(completed);
 	}
 }
-#endif

@@ -1,4 +1,3 @@
-#if WIP_F
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -82,4 +81,3 @@ public class WorldObjectTests : EngineTest {
 		}
 	}
 }
-#endif

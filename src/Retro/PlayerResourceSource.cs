@@ -34,6 +34,8 @@ namespace Retro
 		WorldObject,
         PushNotifications,
         DailyGiftVideoSuccess,
-        DailyGiftVideoFailed
+        DailyGiftVideoFailed,
+		BallBonusHasted,
+		BallIncrement
     }
 }

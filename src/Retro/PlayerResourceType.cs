@@ -26,6 +26,9 @@ namespace Retro
 		PowerUpMeteorStorm,
 		PowerUpMagicMissile,
         PowerUpLevelBalls,
-        PowerUpSlowField
+        PowerUpSlowField,
+		PowerUpsStart = PowerUpInvalid,
+		PowerUpRedAttackUp = PowerUpInvalid,
+		LootAmountMax = 5
 	}
 }

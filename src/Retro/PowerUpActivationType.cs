@@ -9,6 +9,8 @@ namespace Retro
 
 		PreLevel = 0,
 		PreLaunch = 1,
-		Loot = 2
+		Loot = 2,
+		BallLaunch = PreLevel,
+		Inventory = PreLevel
     }
 }

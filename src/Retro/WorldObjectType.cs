@@ -38,6 +38,7 @@ namespace Retro
 		BossDragon = 307,
 
 		// 400
-		Loot = 400
+		Loot = 400,
+		MAX_ITEM_TYPES
     }
 }

@@ -41,6 +41,10 @@ namespace UnityEngine {
 	public static class Input {
 		public static bool multiTouchEnabled { get; set; }
 		public static bool anyKeyDown { get; set; }
+		/// <summary>The single pointer: a test or the player presses it and moves it (screen pixels).</summary>
+		public static bool[] mouse_buttons = new bool[3];
+		public static Vector3 mousePosition { get; set; }
+		public static bool GetMouseButton(int button) { return mouse_buttons[button]; }
 		public static float GetAxis(string name) { return 0f; }
 	}
 

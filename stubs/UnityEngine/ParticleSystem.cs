@@ -12,6 +12,8 @@ namespace UnityEngine {
 		public void Play(bool with_children) { set_playing(with_children, true); }
 		public void Stop() { Stop(true); }
 		public void Stop(bool with_children) { set_playing(with_children, false); }
+		/// <summary>Removes the live particles: there are none to remove here.</summary>
+		public void Clear() { }
 
 		void set_playing(bool with_children, bool playing) {
 			if (!with_children) { m_playing = playing; return; }

@@ -3,4 +3,5 @@
 // this device.
 public class GCFacebookRequest {
 	public string RequestType { get; internal set; }
+	public GCFacebookFriend From { get; internal set; }
 }
