@@ -71,12 +71,13 @@ public static class LevelCells
 	}
 
 	/// <summary>
-	/// The cell under the pointer. The stand-in engine has no pointer (Input keeps no mouse
-	/// position), so there is never one.
+	/// The cell under the pointer, seen through the game's camera; null with no camera or off the
+	/// grid.
 	/// </summary>
 	public static Cell get_cell_under_mouse()
 	{
-		return null;
+		Camera camera = Main.Camera != null ? Main.Camera : Camera.main;
+		return camera != null ? get_cell(camera.ScreenToWorldPoint(Input.mousePosition)) : null;
 	}
 
 	/// <summary>

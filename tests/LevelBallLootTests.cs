@@ -6,14 +6,23 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Balls, a level's score tier and loot, through the game's own classes.</summary>
-public class LevelBallLootTests : EngineTest {
+public class LevelBallLootTests : EngineTest, IDisposable {
 	const int BALL_RESOURCE_ID = 900050;
 
 	/// <summary>
-	/// The game's managers subscribe to static events once per session and never leave; a session
-	/// per test means dropping the listeners of objects that earlier tests destroyed.
+	/// The game's managers subscribe to static events once per session and never leave. A test is a
+	/// session, so the listeners of objects destroyed by earlier tests are dropped before it, and its
+	/// own after it.
 	/// </summary>
-	public LevelBallLootTests() {
+	public LevelBallLootTests() { drop_listeners_of_destroyed_objects(); }
+
+	void IDisposable.Dispose() {
+		Engine.reset();
+		drop_listeners_of_destroyed_objects();
+		Dispose();
+	}
+
+	static void drop_listeners_of_destroyed_objects() {
 		foreach (Type type in typeof(BallManager).Assembly.GetTypes()) {
 			if (type.ContainsGenericParameters) { continue; }
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
@@ -154,6 +163,8 @@ public class LevelBallLootTests : EngineTest {
 		}
 
 		BallManager ball_manager = make_ball_manager();
+		// The power-up manager gathers its power-ups (none here) as the HUD has it do at start.
+		_ = MonoBehaviourSingleton<PowerUpManager>.Instance.PowerUps;
 
 		var states = new List<BallState>();
 		var lost = new List<Ball>();
@@ -213,9 +224,10 @@ public class LevelBallLootTests : EngineTest {
 		var definition = new LevelDefinition();
 		set(definition, "m_unique_id", "TestLevel");
 		make_field(level, definition);
-		make_ball_manager();
 		var player_resources = make_player_resources(PlayerResourceType.LevelBalls, PlayerResourceType.LevelScore, PlayerResourceType.Lives);
 		player_resources.set_amount(PlayerResourceType.LevelBalls, 2, PlayerResourceSource.LevelSetup);
+		// The ball here is launched by hand, so the manager comes after the balls are counted.
+		make_ball_manager();
 
 		ScoreManager score_manager = MonoBehaviourSingleton<ScoreManager>.Instance;
 		set(score_manager, "m_default_points", 150);
