@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 public static class Program {
 	const float FRAME = 1f / 30f;

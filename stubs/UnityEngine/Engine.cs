@@ -151,8 +151,10 @@ namespace UnityEngine {
 				if (t.IsArray) { f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0)); }
 				else if (t == typeof(string)) { f.SetValue(target, string.Empty); }
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(target, Activator.CreateInstance(t)); }
-				else if (!typeof(Object).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null) {
-					object value = Activator.CreateInstance(t);
+				else if (!typeof(Object).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)) {
+					// The engine's serializer builds such an object without running a constructor when it has no parameterless one.
+					object value = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+						? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 					prepare_serialized(value);
 					f.SetValue(target, value);
 				}
