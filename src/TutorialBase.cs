@@ -65,6 +65,22 @@ public abstract class TutorialBase : MonoBehaviour
 		MonoBehaviourSingleton<TutorialManager>.Instance.show<T>(target);
 	}
 
+	/// <summary>Shows T at a map button when the map is the active screen and the button is showing.</summary>
+	protected static void show_at_map_button<T>(Func<ScreenMap, Transform> button) where T : TutorialBase
+	{
+		if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>())
+		{
+			return;
+		}
+
+		Transform target = button(MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenMap>());
+
+		if (target.gameObject.activeInHierarchy)
+		{
+			show<T>(target);
+		}
+	}
+
 	/// <summary>
 	/// True when the current level holds a world object that matches.
 	/// </summary>

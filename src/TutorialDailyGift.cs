@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Points at the daily gift button the first time it appears on the map.
 /// </summary>
@@ -13,16 +11,6 @@ public class TutorialDailyGift : TutorialBase
 
 	private static void on_button_refresh_listener()
 	{
-		if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>())
-		{
-			return;
-		}
-
-		Transform target = MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenMap>().TransformDailyGift;
-
-		if (target.gameObject.activeInHierarchy)
-		{
-			show<TutorialDailyGift>(target);
-		}
+		show_at_map_button<TutorialDailyGift>(map => map.TransformDailyGift);
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Points at the free gems (offer wall) button the first time it appears on the map.
 /// </summary>
@@ -13,16 +11,6 @@ public class TutorialTapjoy : TutorialBase
 
 	private static void on_button_refresh_listener()
 	{
-		if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>())
-		{
-			return;
-		}
-
-		Transform target = MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenMap>().TransformTapjoy;
-
-		if (target.gameObject.activeInHierarchy)
-		{
-			show<TutorialTapjoy>(target);
-		}
+		show_at_map_button<TutorialTapjoy>(map => map.TransformTapjoy);
 	}
 }
