@@ -8,13 +8,8 @@ using UnityEngine;
 /// searches, screen positions and the daily check-in date.
 /// </summary>
 public static class GameHelperBoA {
-	/// <summary>
-	/// Answers whether the world is paused (Main.IsWorldPaused). Unset, the world counts as running.
-	/// </summary>
-	public static Func<bool> IsWorldPausedQuery { get; set; }
-
 	static bool is_world_paused() {
-		return IsWorldPausedQuery != null && IsWorldPausedQuery();
+		return Main.IsWorldPaused;
 	}
 
 	/// <summary>
