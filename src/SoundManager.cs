@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -113,20 +114,18 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> {
 	}
 
 	private IEnumerator fade_coroutine(float to, float duration) {
-		float from = m_music_fade_volume;
-		for (float t = 0f; t < duration; t += Time.deltaTime) {
-			m_music_fade_volume = Mathf.Lerp(from, to, t / duration);
-			yield return null;
-		}
-		m_music_fade_volume = to;
+		return lerp_coroutine(m_music_fade_volume, to, duration, x => m_music_fade_volume = x);
 	}
 
 	private IEnumerator duck_coroutine(float to, float duration) {
-		float from = m_music_duck_volume;
+		return lerp_coroutine(m_music_duck_volume, to, duration, x => m_music_duck_volume = x);
+	}
+
+	private static IEnumerator lerp_coroutine(float from, float to, float duration, Action<float> set) {
 		for (float t = 0f; t < duration; t += Time.deltaTime) {
-			m_music_duck_volume = Mathf.Lerp(from, to, t / duration);
+			set(Mathf.Lerp(from, to, t / duration));
 			yield return null;
 		}
-		m_music_duck_volume = to;
+		set(to);
 	}
 }
