@@ -13,24 +13,31 @@ public static class Program {
 	const float FRAME = 1f / 30f;
 
 	public static void Main() {
+		start();
+		string line;
+		while (!Engine.is_quitting && (line = Console.ReadLine()) != null) { execute(line); }
+		Application.Quit();
+	}
+
+	/// <summary>Makes the loading scene and runs its first frame; the main scene follows when the loading code activates it.</summary>
+	public static void start() {
 		SceneManager.scene_builder = name => Object.Instantiate(Resources.Load<GameObject>("Main")).name = "Main";
 		Object.Instantiate(Resources.Load<GameObject>("LoadingSceneLogic")).name = "LoadingSceneLogic";
 		Engine.step(FRAME);
+	}
 
-		string line;
-		while (!Engine.is_quitting && (line = Console.ReadLine()) != null) {
-			string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0) { continue; }
-			string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
-			switch (words[0]) {
-				case "wait": wait(float.Parse(argument, CultureInfo.InvariantCulture)); break;
-				case "click": click(argument); break;
-				case "screen": screen(); break;
-				case "quit": Application.Quit(); break;
-				default: Console.WriteLine("unknown command: " + words[0]); break;
-			}
+	/// <summary>Runs one command line.</summary>
+	public static void execute(string line) {
+		string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) { return; }
+		string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
+		switch (words[0]) {
+			case "wait": wait(float.Parse(argument, CultureInfo.InvariantCulture)); break;
+			case "click": click(argument); break;
+			case "screen": screen(); break;
+			case "quit": Application.Quit(); break;
+			default: Console.WriteLine("unknown command: " + words[0]); break;
 		}
-		Application.Quit();
 	}
 
 	static void wait(float seconds) {

@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+/// <summary>A test that begins where the player begins: Program.start, then the clock steps.</summary>
+public abstract class GameStartTest : EngineTest {
+	protected const float FRAME = 1f / 30f;
+
+	/// <summary>Starts the program, steps until the main scene's Main is there (or the seconds run out), then one second more.</summary>
+	protected void start_game(float seconds = 15f) {
+		Program.start();
+		run_until(() => UnityEngine.Object.FindObjectOfType<Main>() != null, seconds);
+		run(1f);
+	}
+
+	protected static bool run_until(Func<bool> condition, float seconds) {
+		for (float t = 0; t < seconds && !condition(); t += FRAME) { Engine.step(FRAME); }
+		return condition();
+	}
+
+	protected static void run(float seconds) { Engine.run(seconds, FRAME); }
+
+	/// <summary>The player's click: the public method on the active object of the type.</summary>
+	protected static void click(string type_and_method) { Program.execute("click " + type_and_method); }
+
+	protected static T active<T>() where T : MonoBehaviour { return UnityEngine.Object.FindObjectOfType<T>(); }
+}
