@@ -14,7 +14,7 @@ public class AIStateMovement : AIStateBase
 	private readonly List<IntVector2> m_path = new List<IntVector2>();
 	private int m_path_index;
 	private int m_path_step = 1;
-	private IntVector2 m_direction;
+	private IntVector2 m_direction = new IntVector2(0, 0);
 	private Vector3 m_step_start;
 	private Vector3 m_step_end;
 	private bool m_is_stepping;

@@ -6,39 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Balls, a level's score tier and loot, through the game's own classes.</summary>
-public class LevelBallLootTests : EngineTest, IDisposable {
+public class LevelBallLootTests : EngineTest {
 	const int BALL_RESOURCE_ID = 900050;
-
-	/// <summary>
-	/// The game's managers subscribe to static events once per session and never leave. A test is a
-	/// session, so the listeners of objects destroyed by earlier tests are dropped before it, and its
-	/// own after it.
-	/// </summary>
-	public LevelBallLootTests() { drop_listeners_of_destroyed_objects(); }
-
-	void IDisposable.Dispose() {
-		Engine.reset();
-		drop_listeners_of_destroyed_objects();
-		Dispose();
-	}
-
-	static void drop_listeners_of_destroyed_objects() {
-		foreach (Type type in typeof(BallManager).Assembly.GetTypes()) {
-			if (type.ContainsGenericParameters) { continue; }
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-				if (field.IsInitOnly || !typeof(Delegate).IsAssignableFrom(field.FieldType)) { continue; }
-				Delegate listeners = (Delegate)field.GetValue(null);
-				if (listeners == null) { continue; }
-				Delegate kept = null;
-				foreach (Delegate listener in listeners.GetInvocationList()) {
-					UnityEngine.Object owner = listener.Target as UnityEngine.Object;
-					if (listener.Target is UnityEngine.Object && owner == null) { continue; }
-					kept = Delegate.Combine(kept, listener);
-				}
-				field.SetValue(null, kept);
-			}
-		}
-	}
 
 	/// <summary>Sets a serialized field (or an auto property's private setter) as a prefab would.</summary>
 	static void set(object target, string name, object value) {

@@ -82,7 +82,7 @@ namespace UnityEngine {
 			m_wait = null;
 			while (m_stack.Count > 0 && !m_done) {
 				IEnumerator top = m_stack.Peek();
-				if (!top.MoveNext()) { m_stack.Pop(); continue; }
+				if (!top.MoveNext()) { if (m_stack.Count > 0) { m_stack.Pop(); } continue; }
 				object current = top.Current;
 				if (current is IEnumerator nested && !(current is CustomYieldInstruction)) { m_stack.Push(nested); continue; }
 				if (current is CustomYieldInstruction custom) {

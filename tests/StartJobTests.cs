@@ -1,0 +1,282 @@
+using System;
+using System.Reflection;
+using Retro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start and what it shows, from the program's own start: the loading screen and the main scene
+/// with the saved game (job 1), the world map's kingdoms, levels and locks (job 2), the settings, quit
+/// and confirmation popups (job 15), the screens, HUD and toasts (job 16) and the debug menu (job 19).
+/// </summary>
+public class StartJobTests : GameStartTest {
+	static T find<T>(string name) where T : Component {
+		foreach (T component in UnityEngine.Object.FindObjectsOfType<T>()) {
+			if (component.name == name) { return component; }
+		}
+		return null;
+	}
+
+	static Transform child(Component parent, string path) {
+		Transform found = parent.transform.Find(path);
+		Assert.True(found != null, "no " + path + " under " + parent.name);
+		return found;
+	}
+
+	static bool shows(Component parent, string path) { return child(parent, path).gameObject.activeInHierarchy; }
+
+	static string text(Component parent, string path) { return child(parent, path).GetComponent<UILabel>().text; }
+
+	/// <summary>The debug menu's list entry with that text, pressed.</summary>
+	static void pick(string entry) {
+		foreach (DropDownListItem item in UnityEngine.Object.FindObjectsOfType<DropDownListItem>()) {
+			if (item.GetComponent<UILabel>().text == entry) {
+				item.OnPress(true);
+				Engine.step(FRAME);
+				return;
+			}
+		}
+		Assert.Fail("no debug menu entry " + entry);
+	}
+
+	/// <summary>What the game writes to the log while the action runs.</summary>
+	static string log_of(Action action) {
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	// Job 1 ------------------------------------------------------------------------------------------
+
+	[Fact]
+	public void start_shows_the_loading_hint_then_the_main_scene_with_a_new_game() {
+		Program.start();
+
+		LoadingSceneLogic loading = active<LoadingSceneLogic>();
+		Assert.NotNull(loading);
+		Assert.False(string.IsNullOrEmpty(text(loading, "Hints")));
+		Assert.Null(active<Main>());
+
+		Assert.True(run_until(() => active<Main>() != null, 15f));
+		run(1f);
+
+		Assert.Null(active<LoadingSceneLogic>());
+		Assert.Equal(1, Main.Session);
+		Assert.True(Main.IsLoginDateSet);
+		Assert.True(Math.Abs((Main.LastConfirmedDate - DateTime.UtcNow).TotalMinutes) < 5);
+		Assert.Equal(10, PlayerResourceManager.Instance.get_amount(PlayerResourceType.CurrencyPremium));
+		Assert.Equal(5, PlayerResourceManager.Instance.get_amount(PlayerResourceType.Lives));
+		Assert.True(active<HUDTop>().IsShowing);
+		Assert.True(active<ScreenLogin>().IsShowing);
+	}
+
+	[Fact]
+	public void a_second_start_in_the_same_data_folder_counts_a_second_session_and_loads_the_save() {
+		start_game();
+		PlayerResourceManager.Instance.add_amount(PlayerResourceType.CurrencyPremium, 25, PlayerResourceSource.DebugMenu);
+		run(1f); // a gem change saves the game
+
+		Engine.reset(); // the program ends; the next one starts on the same data folder
+		new_process();
+		SaveSystem.load_game_state("BoASave");
+		start_game();
+
+		Assert.Equal(2, Main.Session);
+		Assert.False(Main.IsFirstSession);
+		Assert.Equal(35, PlayerResourceManager.Instance.get_amount(PlayerResourceType.CurrencyPremium));
+		Assert.Equal("35", text(active<HUDTop>(), "Global/CurrencyPremium/Label"));
+	}
+
+	// Job 2 ------------------------------------------------------------------------------------------
+
+	[Fact]
+	public void the_map_shows_the_kingdoms_levels_with_their_stars_and_locks() {
+		SaveSystem.set_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY, 2); // a saved game: two levels done
+		start_game();
+		LevelManager.Instance.LevelDefinitions.Find(x => x.Index == 0).ScoreTier = ScoreTier.Three;
+		LevelManager.Instance.LevelDefinitions.Find(x => x.Index == 1).ScoreTier = ScoreTier.One;
+
+		click("ScreenLogin.on_play_click");
+		run(2f);
+
+		ScreenMap map = active<ScreenMap>();
+		Assert.NotNull(map);
+		WidgetMap meadow = find<WidgetMap>("WidgetMapMeadow(Clone)");
+		WidgetMap mushroom = find<WidgetMap>("WidgetMapMushroom(Clone)");
+		Assert.NotNull(meadow);
+		Assert.NotNull(mushroom);
+
+		// done levels: their stars; the current one: active and glowing; later ones: not yet
+		Assert.True(shows(meadow, "Pips/00/ButtonCompleted"));
+		Assert.Equal(new[] { true, true, true }, new[] { shows(meadow, "Pips/00/Stars/0/Filled"), shows(meadow, "Pips/00/Stars/1/Filled"), shows(meadow, "Pips/00/Stars/2/Filled") });
+		Assert.Equal(new[] { true, false, false }, new[] { shows(meadow, "Pips/01/Stars/0/Filled"), shows(meadow, "Pips/01/Stars/1/Filled"), shows(meadow, "Pips/01/Stars/2/Filled") });
+		Assert.True(shows(meadow, "Pips/02/ButtonActive"));
+		Assert.True(shows(meadow, "Pips/02/ActiveGlow"));
+		Assert.False(shows(meadow, "Pips/02/Stars"));
+		Assert.Equal("4", text(meadow, "Pips/03/Level/Label"));
+		Assert.True(shows(meadow, "Pips/03/ButtonInactive"));
+		// the roadblock ends the Meadow, locked; the next kingdom is under clouds until reached
+		Assert.True(shows(meadow, "Pips/04/Locked"));
+		Assert.False(shows(meadow, "Pips/04/Level"));
+		Assert.False(shows(meadow, "Pips/05"));
+		Assert.True(shows(mushroom, "Requirement/Clouds"));
+		Assert.Equal("5", text(mushroom, "Pips/00/Level/Label"));
+
+		// a level not reached yet only says when it unlocks
+		child(meadow, "Pips/03/ButtonInactive").GetComponent<UIButton>().OnClick();
+		run(0.5f);
+		PopupGenericMessage message = active<PopupGenericMessage>();
+		Assert.NotNull(message);
+		Assert.Equal("Unlocks at Level 4", text(message, "Panel/Message"));
+		Assert.Null(LevelManager.Instance.PendingLevelDefinition);
+	}
+
+	[Fact]
+	public void the_roadblock_waits_on_its_timer() {
+		SaveSystem.set_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY, 4);
+		start_game();
+		click("ScreenLogin.on_play_click");
+		run(2f);
+
+		WidgetMap meadow = find<WidgetMap>("WidgetMapMeadow(Clone)");
+		Assert.True(shows(meadow, "Pips/04/Locked"));
+		child(meadow, "Pips/04/ButtonActive").GetComponent<UIButton>().OnClick();
+		run(0.5f);
+
+		LevelLock level_lock = LevelManager.Instance.LevelLock;
+		Assert.NotNull(level_lock);
+		Assert.True(level_lock.TimeRemainingSeconds > 0f);
+		Assert.Equal(4, LevelManager.Instance.CurrentProgressionIndex);
+	}
+
+	// Job 15 -----------------------------------------------------------------------------------------
+
+	[Fact]
+	public void settings_then_quit_game_from_clicks() {
+		start_game();
+
+		click("ScreenLogin.on_settings_click");
+		PopupSettings settings = active<PopupSettings>();
+		Assert.NotNull(settings);
+		Assert.Equal(StringDefinitions.build_version_number(), text(settings, "Panel/Version"));
+
+		Assert.Contains("OpenURL: https://example.com/privacy", log_of(() => click("PopupSettings.on_privacy_click")));
+		bool notifications = Main.NotificationsOn;
+		click("PopupSettings.on_notifications_click");
+		Assert.Equal(!notifications, Main.NotificationsOn);
+
+		click("PopupSettings.on_quit_click");
+		Assert.False(settings.IsShowing);
+		PopupQuitGame quit = active<PopupQuitGame>();
+		Assert.NotNull(quit);
+		click("PopupQuitGame.dismiss");
+		Assert.Null(active<PopupQuitGame>());
+
+		// back on the title screen (the bar's quit) asks again; quitting quits
+		click("HUDBottom.on_settings_click");
+		run(0.5f);
+		click("HUDBottom.on_quit_click");
+		Assert.NotNull(active<PopupQuitGame>());
+		click("PopupQuitGame.on_quit_game_click");
+		run(1f);
+		Assert.True(Application.isQuitRequested);
+	}
+
+	[Fact]
+	public void confirmation_runs_its_action_only_when_confirmed() {
+		start_game();
+		int confirmed = 0;
+
+		PopupManager.Instance.get<PopupConfirmation>().show("Title", "Sure?", () => ++confirmed);
+		click("PopupConfirmation.on_decline_click");
+		Assert.Equal(0, confirmed);
+		Assert.Null(active<PopupConfirmation>());
+
+		PopupManager.Instance.get<PopupConfirmation>().show("Title", "Sure?", () => ++confirmed);
+		Assert.Equal("Sure?", text(active<PopupConfirmation>(), "Panel/Message"));
+		click("PopupConfirmation.on_confirm_click");
+		Assert.Equal(1, confirmed);
+		Assert.Null(active<PopupConfirmation>());
+	}
+
+	[Fact]
+	public void rate_us_opens_the_store_page_and_then_asks_no_more() {
+		start_game();
+		click("WidgetDebug.on_debug_click");
+		pick("UI...");
+		pick("Rate Us");
+		Assert.NotNull(active<PopupRateUs>());
+
+		Assert.Contains("OpenURL: " + Main.MarketURL, log_of(() => click("PopupRateUs.on_rate_us_click")));
+		Assert.Null(active<PopupRateUs>());
+
+		PopupRateUs.Pending = true; // a later rating level
+		Assert.False(PopupRateUs.show_if_pending());
+		Assert.Null(active<PopupRateUs>());
+		PopupRateUs.Pending = false; // as a new run of the program starts
+	}
+
+	// Job 16 -----------------------------------------------------------------------------------------
+
+	[Fact]
+	public void screens_stack_the_hud_counts_and_a_toast_comes_and_goes() {
+		start_game();
+		ScreenManager screens = ScreenManager.Instance;
+		Assert.Same(active<ScreenLogin>(), screens.debug_get_top_screen());
+		Assert.Null(active<ScreenMap>()); // covered by the title screen
+
+		click("ScreenLogin.on_play_click");
+		run(2f);
+		ScreenMap map = active<ScreenMap>();
+		Assert.Same(map, screens.debug_get_top_screen());
+		Assert.Null(active<ScreenLogin>());
+		Assert.False(Main.Camera.enabled); // a screen covers the world
+
+		click("ScreenMap.navigate_backwards"); // back from the map: the title screen again
+		Assert.Same(active<ScreenLogin>(), screens.debug_get_top_screen());
+		click("ScreenLogin.on_play_click");
+		run(1f);
+
+		HUDTop hud = active<HUDTop>();
+		PlayerResourceManager.Instance.add_amount(PlayerResourceType.CurrencyPremium, 40, PlayerResourceSource.DebugMenu);
+		run(3f);
+		Assert.Equal("50", text(hud, "Global/CurrencyPremium/Label"));
+		Assert.Equal("5", text(hud, "Global/Lives/Label"));
+		Assert.True(shows(hud, "Global/Lives/Full"));
+		Assert.False(shows(hud, "Global/Lives/ButtonAdd"));
+
+		PlayerResourceManager.Instance.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.DebugMenu);
+		run(3f);
+		Assert.Equal("4", text(hud, "Global/Lives/Label"));
+		Assert.True(shows(hud, "Global/Lives/ButtonAdd"));
+		Assert.Matches(@"^\d+:\d\d$", text(hud, "Global/Lives/Timer"));
+
+		IAPHelper.purchase("CurrencyPremiumVariant1", _ => { });
+		run(1f);
+		Assert.NotNull(active<ToastCurrencyPremium>());
+		run(4f);
+		Assert.Null(active<ToastCurrencyPremium>());
+	}
+
+	// Job 19 -----------------------------------------------------------------------------------------
+
+	[Fact]
+	public void debug_menu_opens_and_its_gem_cheat_adds_gems() {
+		start_game();
+		Assert.NotNull(active<WidgetDebug>());
+
+		click("WidgetDebug.on_debug_click");
+		pick("Resources...");
+		pick("Gems...");
+		pick("Add...");
+		pick("+100");
+
+		Assert.Equal(110, PlayerResourceManager.Instance.get_amount(PlayerResourceType.CurrencyPremium));
+
+		pick("...Go Back"); // the gems menu again, with the new amount
+		Assert.NotNull(Array.Find(UnityEngine.Object.FindObjectsOfType<DropDownListItem>(), x => x.GetComponent<UILabel>().text == "Gems: 110"));
+	}
+}
