@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 /// <summary>A test that begins where the player begins: Program.start, then the clock steps.</summary>
 public abstract class GameStartTest : EngineTest {
@@ -39,4 +40,48 @@ public abstract class GameStartTest : EngineTest {
 	protected static void click(string type_and_method) { Program.execute("click " + type_and_method); }
 
 	protected static T active<T>() where T : MonoBehaviour { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// <summary>From the start to the world map, the story read.</summary>
+	protected void start_at_map() {
+		start_game();
+		click("ScreenLogin.on_play_click");
+		Assert.True(run_until(() => active<ScreenMap>() != null && active<PopupStoryProgression>() != null, 10f));
+		while (active<PopupStoryProgression>() != null) { click("PopupStoryProgression.on_next_click"); }
+	}
+
+	/// <summary>Taps away the level's goal and the lessons that come up until a ball waits on the paddle with nothing in front of it.</summary>
+	protected static void ready_to_launch() {
+		int frames_ready = 0;
+		Assert.True(run_until(() => {
+			if (active<PopupLevelObjective>() != null) { click("PopupLevelObjective.dismiss"); }
+			TutorialBase tutorial = active<TutorialBase>();
+			if (tutorial != null) { click(tutorial.GetType().Name + ".dismiss"); }
+			bool ready = BallManager.Instance.BallState == BallState.PendingLaunch && BallManager.Instance.LaunchBall != null && tutorial == null && !Main.IsWorldPaused && !PopupManager.Instance.is_any_active();
+			frames_ready = ready ? frames_ready + 1 : 0;
+			return frames_ready > 5;
+		}, 10f));
+	}
+
+	/// <summary>The pointer pressed (or lifted) on a point of the world, as the game's camera shows it.</summary>
+	protected static void touch(Vector2 world, bool down) {
+		Camera camera = Main.Camera != null ? Main.Camera : Camera.main;
+		Vector3 screen = world;
+		if (camera != null) {
+			float half_h = camera.orthographicSize, half_w = half_h * camera.pixelWidth / camera.pixelHeight;
+			Vector3 c = camera.transform.position;
+			screen = new Vector3(((world.x - c.x) / half_w + 1f) * 0.5f * camera.pixelWidth, ((world.y - c.y) / half_h + 1f) * 0.5f * camera.pixelHeight, 0f);
+		}
+		Input.mousePosition = screen;
+		Input.mouse_buttons[0] = down;
+	}
+
+	/// <summary>Aims the waiting ball straight up (a touch held above the paddle) and lets go.</summary>
+	protected static void launch_straight_up() {
+		ready_to_launch();
+		Vector2 above = (Vector2)Paddle.Instance.LaunchTransformCenter.position + new Vector2(0f, 5f);
+		touch(above, true);
+		run(4 * FRAME);
+		touch(above, false);
+		Assert.True(run_until(() => BallManager.Instance.BallState == BallState.InPlay, 1f));
+	}
 }

@@ -13,14 +13,6 @@ using Xunit;
 public class LevelJobTests : GameStartTest {
 	static int amount(PlayerResourceType type) { return PlayerResourceManager.Instance.get_amount(type); }
 
-	/// <summary>From the start to the world map, the story read.</summary>
-	void start_at_map() {
-		start_game();
-		click("ScreenLogin.on_play_click");
-		Assert.True(run_until(() => active<ScreenMap>() != null && active<PopupStoryProgression>() != null, 10f));
-		while (active<PopupStoryProgression>() != null) { click("PopupStoryProgression.on_next_click"); }
-	}
-
 	/// <summary>Taps the level's pip on the map and plays it from its ready popup; the goal and the lessons shown at its start are tapped away.</summary>
 	static void play_level(int index) {
 		active<ScreenMap>().debug_click_pip(index);
@@ -29,42 +21,6 @@ public class LevelJobTests : GameStartTest {
 		Assert.Equal(LevelManager.Instance.LevelDefinitions[index].DisplayName, ready.transform.Find("Title").GetComponent<UILabel>().text);
 		click("PopupLevelReady.on_play_click");
 		Assert.True(run_until(() => active<PopupLevelObjective>() != null, 10f));
-	}
-
-	/// <summary>Taps away the level's goal and the lessons that come up until a ball waits on the paddle with nothing in front of it.</summary>
-	static void ready_to_launch() {
-		int frames_ready = 0;
-		Assert.True(run_until(() => {
-			if (active<PopupLevelObjective>() != null) { click("PopupLevelObjective.dismiss"); }
-			TutorialBase tutorial = active<TutorialBase>();
-			if (tutorial != null) { click(tutorial.GetType().Name + ".dismiss"); }
-			bool ready = BallManager.Instance.BallState == BallState.PendingLaunch && BallManager.Instance.LaunchBall != null && tutorial == null && !Main.IsWorldPaused && !PopupManager.Instance.is_any_active();
-			frames_ready = ready ? frames_ready + 1 : 0;
-			return frames_ready > 5;
-		}, 10f));
-	}
-
-	/// <summary>The pointer pressed (or lifted) on a point of the world, as the camera shows it.</summary>
-	static void touch(Vector2 world, bool down) {
-		Camera camera = Camera.main;
-		Vector3 screen = world;
-		if (camera != null) {
-			float half_h = camera.orthographicSize, half_w = half_h * camera.pixelWidth / camera.pixelHeight;
-			Vector3 c = camera.transform.position;
-			screen = new Vector3(((world.x - c.x) / half_w + 1f) * 0.5f * camera.pixelWidth, ((world.y - c.y) / half_h + 1f) * 0.5f * camera.pixelHeight, 0f);
-		}
-		Input.mousePosition = screen;
-		Input.mouse_buttons[0] = down;
-	}
-
-	/// <summary>Aims the waiting ball straight up (a touch held above the paddle) and lets go.</summary>
-	static void launch_straight_up() {
-		ready_to_launch();
-		Vector2 above = (Vector2)Paddle.Instance.LaunchTransformCenter.position + new Vector2(0f, 5f);
-		touch(above, true);
-		run(4 * FRAME);
-		touch(above, false);
-		Assert.True(run_until(() => BallManager.Instance.BallState == BallState.InPlay, 1f));
 	}
 
 	[Fact]

@@ -105,29 +105,12 @@ public class SupportJobTests : GameStartTest {
 
 	// The player's way into a level --------------------------------------------------------------------
 
-	/// <summary>From the start to the world map, the story read.</summary>
-	void start_at_map() {
-		start_game();
-		click("ScreenLogin.on_play_click");
-		Assert.True(run_until(() => active<ScreenMap>() != null && active<PopupStoryProgression>() != null, 10f));
-		while (active<PopupStoryProgression>() != null) { click("PopupStoryProgression.on_next_click"); }
-	}
-
 	/// <summary>Taps the level's pip on the map, plays it from its ready popup and taps its goal away.</summary>
 	static void play_level(int index) {
 		active<ScreenMap>().debug_click_pip(index);
 		click("PopupLevelReady.on_play_click");
 		Assert.True(run_until(() => active<PopupLevelObjective>() != null, 10f));
 		click("PopupLevelObjective.dismiss");
-	}
-
-	/// <summary>The pointer pressed (or lifted) on a point of the world, as the game's camera shows it.</summary>
-	static void touch(Vector2 world, bool down) {
-		Camera camera = Main.Camera;
-		float half_h = camera.orthographicSize, half_w = half_h * camera.pixelWidth / camera.pixelHeight;
-		Vector3 c = camera.transform.position;
-		Input.mousePosition = new Vector3(((world.x - c.x) / half_w + 1f) * 0.5f * camera.pixelWidth, ((world.y - c.y) / half_h + 1f) * 0.5f * camera.pixelHeight, 0f);
-		Input.mouse_buttons[0] = down;
 	}
 
 	// Job 13 -----------------------------------------------------------------------------------------

@@ -44,12 +44,13 @@ namespace UnityEngine {
 			if (was != activeInHierarchy) { Engine.on_active_changed(this, !was); }
 		}
 
-		internal Component add_component_raw(Type type) {
+		/// <summary>Adds the component without waking it; with add_required, also the components its [RequireComponent] names.</summary>
+		internal Component add_component_raw(Type type, bool add_required = true) {
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.attach(this);
 			m_components.Add(c);
 			Engine.prepare_serialized(c);
-			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
+			foreach (RequireComponent req in add_required ? type.GetCustomAttributes(typeof(RequireComponent), true) : new object[0]) {
 				foreach (var t in new[] { req.m_Type0, req.m_Type1 }) {
 					if (t != null && GetComponent(t) == null) { add_component_raw(t); }
 				}

@@ -89,7 +89,7 @@ namespace UnityEngine {
 			go.transform.localScale = source.transform.localScale;
 			foreach (var c in source.m_components) {
 				if (c is Transform) { continue; }
-				map[c] = go.add_component_raw(c.GetType());
+				map[c] = go.add_component_raw(c.GetType(), false); // the copy gets the source's own required components
 			}
 			foreach (Transform child in source.transform) {
 				GameObject child_clone = clone_hierarchy(child.gameObject, map);
