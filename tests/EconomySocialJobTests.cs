@@ -175,6 +175,23 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 	}
 
 	[Fact]
+	public void a_gem_sale_the_server_schedules_turns_the_gem_shop_into_its_sale_with_a_countdown() {
+		string name = ABVariables.GEM_SALE_END_DATE.Name;
+		ABTestManager.make_server_send_for_test(name, DateTime.UtcNow.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
+		try {
+			start_on_map();
+			Assert.True(SaleManager.Instance.is_sale_active(SaleManager.SaleType.GemSale));
+
+			tap<HUDTop>("Global/CurrencyPremium/ButtonAdd");
+			Assert.Equal("SALE!", text<PopupCurrencyPremium>("Header"));
+			Assert.True(showing<PopupCurrencyPremium>("SaleDisplay"));
+			Assert.False(showing<PopupCurrencyPremium>("DefaultDisplay"));
+			Assert.StartsWith("1:59:", text<PopupCurrencyPremium>("SaleDisplay/Timer"));
+		}
+		finally { ABTestManager.make_server_send_for_test(name, null); }
+	}
+
+	[Fact]
 	public void a_paid_starter_pack_grants_its_gems_and_its_gift_and_is_offered_no_more() {
 		start_on_map(ABVariables.STARTER_SCREEN_MAP_RPI.Value);
 		int fireballs = resources.get_amount(PlayerResourceType.PowerUpFireball);

@@ -1,8 +1,9 @@
 // Stand-in for the A/B test manager (the game's wrapper of the A/B server, used as
 // Singleton<ABTestManager>.Instance). There is no A/B server: initialize finishes the "downloads"
 // on the next frame with nothing received, so no variable is overridden and every A/B variable
-// keeps its local value; all_ab_variable_data (the variables the server sent) stays empty. User
-// attributes go to the Leanplum stand-in, which keeps them on the device.
+// keeps its local value; all_ab_variable_data (the variables the server sent) stays empty unless a
+// test's own call makes the server send one. User attributes go to the Leanplum stand-in, which
+// keeps them on the device.
 using System;
 using System.Collections.Generic;
 using LeanplumSDK;
@@ -39,4 +40,10 @@ public class ABTestManager {
 	public void advance_to_state(string state) { m_state = state; }
 
 	public void update_user_attributes(Dictionary<string, object> attributes) { Leanplum.SetUserAttributes(attributes); }
+
+	/// <summary>For a test's own call only: the server sends this value for the variable (null: sends none).</summary>
+	public static void make_server_send_for_test(string name, object value) {
+		all_ab_variable_data.RemoveAll(x => x.LeanplumName == name);
+		if (value != null) { all_ab_variable_data.Add(new ABVariableData { LeanplumName = name, LeanplumValue = value, LocalName = name }); }
+	}
 }
