@@ -80,16 +80,6 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		return view != null && view.transform.Find(path).gameObject.activeInHierarchy;
 	}
 
-	/// <summary>What the game writes to the log while the action runs.</summary>
-	static string log_of(Action action) {
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	// Job 7 ------------------------------------------------------------------------------------------
 
 	[Fact]

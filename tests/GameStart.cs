@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -40,6 +41,16 @@ public abstract class GameStartTest : EngineTest {
 	protected static void click(string type_and_method) { Program.execute("click " + type_and_method); }
 
 	protected static T active<T>() where T : MonoBehaviour { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// <summary>What the game writes to the log while the action runs.</summary>
+	protected static string log_of(Action action) {
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
 
 	/// <summary>From the start to the world map, the story read.</summary>
 	protected void start_at_map() {

@@ -10,16 +10,6 @@ using Xunit;
 /// (13), metrics (14), tutorials (17), the level editor's save data (18) and the visual helpers (20).
 /// </summary>
 public class SupportJobTests : GameStartTest {
-	/// <summary>What the game writes to the log while the action runs.</summary>
-	static string log_of(Action action) {
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	// Job 12 -----------------------------------------------------------------------------------------
 
 	/// <summary>The fire time the manager gives a time: out of the blackout hours (22:00 to 09:00).</summary>
