@@ -53,8 +53,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.True(view != null, typeof(T).Name + " is not showing");
 		Transform button = path.Length == 0 ? view.transform : view.transform.Find(path);
 		Assert.True(button != null && button.gameObject.activeInHierarchy, path + " is not showing in " + typeof(T).Name);
-		button.GetComponent<UIButton>().OnClick();
-		Engine.step(FRAME);
+		tap(button);
 	}
 
 	static string text<T>(string path) where T : MonoBehaviour {
@@ -71,8 +70,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 	/// <summary>The player closes the view with its close button, wherever it sits.</summary>
 	static void tap_close<T>() where T : MonoBehaviour {
 		UIButton button = Array.Find(active<T>().GetComponentsInChildren<UIButton>(), x => x.name == "ButtonClose");
-		button.OnClick();
-		Engine.step(FRAME);
+		tap(button);
 	}
 
 	static bool showing<T>(string path) where T : MonoBehaviour {

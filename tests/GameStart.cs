@@ -40,6 +40,19 @@ public abstract class GameStartTest : EngineTest {
 	/// <summary>The player's click: the public method on the active object of the type.</summary>
 	protected static void click(string type_and_method) { Program.execute("click " + type_and_method); }
 
+	/// <summary>The player's tap on the object, named by its path.</summary>
+	protected static void tap(Component on) {
+		string path = on.name;
+		for (Transform t = on.transform.parent; t != null; t = t.parent) { path = t.name + "/" + path; }
+		tap(path);
+	}
+
+	protected static void tap(string path) {
+		string log = log_of(() => Program.execute("tap " + path));
+		Console.Write(log);
+		Assert.DoesNotContain("nothing to tap: ", log);
+	}
+
 	protected static T active<T>() where T : MonoBehaviour { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	/// <summary>What the game writes to the log while the action runs.</summary>
@@ -73,17 +86,10 @@ public abstract class GameStartTest : EngineTest {
 		}, 10f));
 	}
 
-	/// <summary>The pointer pressed (or lifted) on a point of the world, as the game's camera shows it.</summary>
+	/// <summary>The player's pointer pressed (or lifted) on a point of the world, as the game's camera shows it.</summary>
 	protected static void touch(Vector2 world, bool down) {
-		Camera camera = Main.Camera != null ? Main.Camera : Camera.main;
-		Vector3 screen = world;
-		if (camera != null) {
-			float half_h = camera.orthographicSize, half_w = half_h * camera.pixelWidth / camera.pixelHeight;
-			Vector3 c = camera.transform.position;
-			screen = new Vector3(((world.x - c.x) / half_w + 1f) * 0.5f * camera.pixelWidth, ((world.y - c.y) / half_h + 1f) * 0.5f * camera.pixelHeight, 0f);
-		}
-		Input.mousePosition = screen;
-		Input.mouse_buttons[0] = down;
+		Vector3 screen = Main.Camera.WorldToScreenPoint(world);
+		Program.execute(down ? FormattableString.Invariant($"press {screen.x} {screen.y}") : "release");
 	}
 
 	/// <summary>Aims the waiting ball straight up (a touch held above the paddle) and lets go.</summary>

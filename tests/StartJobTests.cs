@@ -28,16 +28,7 @@ public class StartJobTests : GameStartTest {
 	static string text(Component parent, string path) { return child(parent, path).GetComponent<UILabel>().text; }
 
 	/// <summary>The debug menu's list entry with that text, pressed.</summary>
-	static void pick(string entry) {
-		foreach (DropDownListItem item in UnityEngine.Object.FindObjectsOfType<DropDownListItem>()) {
-			if (item.GetComponent<UILabel>().text == entry) {
-				item.OnPress(true);
-				Engine.step(FRAME);
-				return;
-			}
-		}
-		Assert.Fail("no debug menu entry " + entry);
-	}
+	static void pick(string entry) { tap("DropDownList/" + entry); }
 
 	/// <summary>What the game writes to the log while the action runs.</summary>
 	static string log_of(Action action) {
@@ -126,7 +117,7 @@ public class StartJobTests : GameStartTest {
 		Assert.Equal("5", text(mushroom, "Pips/00/Level/Label"));
 
 		// a level not reached yet only says when it unlocks
-		child(meadow, "Pips/03/ButtonInactive").GetComponent<UIButton>().OnClick();
+		tap(child(meadow, "Pips/03/ButtonInactive"));
 		run(0.5f);
 		PopupGenericMessage message = active<PopupGenericMessage>();
 		Assert.NotNull(message);
@@ -143,7 +134,7 @@ public class StartJobTests : GameStartTest {
 
 		WidgetMap meadow = find<WidgetMap>("WidgetMapMeadow(Clone)");
 		Assert.True(shows(meadow, "Pips/04/Locked"));
-		child(meadow, "Pips/04/ButtonActive").GetComponent<UIButton>().OnClick();
+		tap(child(meadow, "Pips/04/ButtonActive"));
 		run(0.5f);
 
 		LevelLock level_lock = LevelManager.Instance.LevelLock;

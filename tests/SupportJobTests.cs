@@ -116,7 +116,7 @@ public class SupportJobTests : GameStartTest {
 			PlayerResourceManager.Instance.add_amount(power_up.PlayerResourceType, 1, PlayerResourceSource.DebugMenu);
 		}
 		foreach (WidgetPowerUp widget in active<PopupLevelReady>().GetComponentsInChildren<WidgetPowerUp>()) {
-			widget.GetComponent<UIButton>().OnClick();
+			tap(widget);
 		}
 		string log = log_of(() => {
 			click("PopupLevelReady.on_play_click");
@@ -133,7 +133,7 @@ public class SupportJobTests : GameStartTest {
 			touch(above, false);
 			Assert.True(run_until(() => BallManager.Instance.BallState == BallState.InPlay, 1f));
 			run(1f);
-			while (active<TutorialBase>() != null) { active<TutorialBase>().GetComponent<UIButton>().OnClick(); run(1f); }
+			while (active<TutorialBase>() != null) { tap(active<TutorialBase>()); run(1f); }
 			run(5f);
 			Assert.True(Achievements.TotalPowerUpsUsed > used_before_launch);
 		});
@@ -156,7 +156,7 @@ public class SupportJobTests : GameStartTest {
 				Assert.False(PopupManager.Instance.is_any_active());
 				Assert.Single(UnityEngine.Object.FindObjectsOfType<TutorialBase>());
 				shown.Add(tutorial.GetType().Name);
-				tutorial.GetComponent<UIButton>().OnClick(); // a tap anywhere on it
+				tap(tutorial); // a tap anywhere on it
 				Assert.True(TutorialBase.is_complete(tutorial.GetType()));
 			}
 			bool ready = BallManager.Instance.BallState == BallState.PendingLaunch && !TutorialManager.Instance.is_any_active() && !Main.IsWorldPaused;
@@ -203,6 +203,7 @@ public class SupportJobTests : GameStartTest {
 
 		// The brush (a 1x1 brick of one hit) over a free cell may be placed there.
 		Cell cell = LevelCells.get_cell(new IntVector2(3, 5));
+		touch(cell.Position, true);
 		touch(cell.Position, false);
 		editor.clear_actives();
 		Assert.Same(cell, editor.ActiveCell);

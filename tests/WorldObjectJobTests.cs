@@ -205,7 +205,7 @@ public class WorldObjectJobTests : GameStartTest {
 		play_test_level(900303, LevelType.DestroyAll, () => {
 			foreach (PlayerResourceType type in POWER_UPS) { PlayerResourceManager.Instance.add_amount(type, 1, PlayerResourceSource.DebugMenu); }
 			// The player taps every power-up's slot.
-			foreach (WidgetPowerUp widget in active<PopupLevelReady>().GetComponentsInChildren<WidgetPowerUp>()) { widget.GetComponent<UIButton>().OnClick(); }
+			foreach (WidgetPowerUp widget in active<PopupLevelReady>().GetComponentsInChildren<WidgetPowerUp>()) { tap(widget); }
 			Assert.Equal(POWER_UPS.Length, Array.FindAll(POWER_UPS, x => PowerUpManager.Instance.is_queued(PowerUpManager.Instance.get_power_up(x))).Length);
 		});
 		var spent = new List<PlayerResourceType>(Array.FindAll(POWER_UPS, x => PlayerResourceManager.Instance.get_amount(x) == 0));
@@ -250,7 +250,6 @@ public class WorldObjectJobTests : GameStartTest {
 		return Array.Find(active<PopupLevelReady>().GetComponentsInChildren<WidgetPowerUp>(), x => x.PowerUp.PlayerResourceType == type);
 	}
 
-	static void tap(Component on) { on.GetComponent<UIButton>().OnClick(); run(0.5f); }
 
 	[Fact]
 	public void a_power_up_with_none_left_is_locked_before_its_level_and_bought_in_its_shop_after() {

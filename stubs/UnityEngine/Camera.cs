@@ -34,6 +34,13 @@ namespace UnityEngine {
 			return new Vector3(c.x + (p.x / pixelWidth * 2f - 1f) * half_w, c.y + (p.y / pixelHeight * 2f - 1f) * half_h, c.z + p.z);
 		}
 
+		/// <summary>World to screen pixels, the inverse of ScreenToWorldPoint.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 p) {
+			float half_h = orthographicSize, half_w = orthographicSize * pixelWidth / pixelHeight;
+			Vector3 c = transform.position;
+			return new Vector3(((p.x - c.x) / half_w + 1f) * 0.5f * pixelWidth, ((p.y - c.y) / half_h + 1f) * 0.5f * pixelHeight, p.z - c.z);
+		}
+
 		/// <summary>Draws the camera's view into its target: nothing is drawn here.</summary>
 		public void Render() { }
 	}

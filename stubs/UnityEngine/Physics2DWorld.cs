@@ -1,8 +1,9 @@
 // Stand-in for the game engine's 2D physics step (not an engine API). After FixedUpdate in each fixed
 // step (Engine.fixed_step): bodies move by their velocity (a dynamic body in sub-steps, so it does not
-// pass through thin walls), overlapping colliders are found, a solid overlap pushes dynamic bodies out
-// along the contact normal (velocity is left alone: the game turns its own balls), and
-// OnCollisionEnter2D/Exit2D (both solid) or OnTriggerEnter2D/Stay2D/Exit2D (either a trigger) go to
+// pass through thin walls, nor through a collider it touches and moves into), overlapping colliders
+// are found, a solid overlap pushes dynamic bodies out along the contact normal (velocity is left
+// alone: the game turns its own balls), and OnCollisionEnter2D/Exit2D (both solid; Enter again when a
+// body moves into a solid contact it keeps) or OnTriggerEnter2D/Stay2D/Exit2D (either a trigger) go to
 // the MonoBehaviours of both objects and of their bodies' objects. A pair needs a body on one side; a
 // solid pair needs a dynamic one. Not handled: edge against edge, box rotation, gravity.
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ namespace UnityEngine {
 					var pair = new Pair { a = a, b = b, trigger = trigger };
 					now[key] = pair;
 					if (!trigger && depth > 0f) { separate(ra, rb, normal, depth); }
-					if (!was) { enters.Add((pair, normal, point)); }
+					if (!was || (!trigger && depth > 0f && Vector2.Dot(velocity(ra) - velocity(rb), normal) < 0f)) { enters.Add((pair, normal, point)); }
 					else if (trigger) { stays.Add(pair); }
 				}
 			}
@@ -108,16 +109,17 @@ namespace UnityEngine {
 				else { others.Add(colliders[i]); }
 			}
 			int steps = own.Count == 0 ? 1 : Mathf.Clamp(Mathf.CeilToInt(delta.magnitude / Mathf.Max(thickness * 0.5f, 0.005f)), 1, 64);
-			var touching = new HashSet<Collider2D>(others.FindAll(o => overlaps(own, o)));
+			var touching = new HashSet<Collider2D>(others.FindAll(o => overlaps(own, o, Vector2.zero) && !overlaps(own, o, delta)));
 			for (int k = 0; k < steps; k++) {
 				body.position += delta / steps;
-				if (others.Exists(o => !touching.Contains(o) && overlaps(own, o))) { break; }
+				if (others.Exists(o => !touching.Contains(o) && overlaps(own, o, Vector2.zero))) { break; }
 			}
 		}
 
-		static bool overlaps(List<Collider2D> own, Collider2D other) {
+		// Whether the body's colliders overlap the other; with a motion, only where it goes into the other.
+		static bool overlaps(List<Collider2D> own, Collider2D other, Vector2 motion) {
 			foreach (var c in own) {
-				if (contact(c, other, Vector2.zero, out _, out _, out float depth) && depth > 0f) { return true; }
+				if (contact(c, other, motion, out Vector2 normal, out _, out float depth) && depth > 0f && (motion == Vector2.zero || Vector2.Dot(motion, normal) < 0f)) { return true; }
 			}
 			return false;
 		}
