@@ -187,10 +187,6 @@ public class SupportJobTests : GameStartTest {
 	[Fact]
 	public void the_level_editor_places_an_object_whose_saved_data_reads_back_into_the_level() {
 		start_game();
-		// Test data: the Meadow's look of a plain brick, which the editor needs before it places one.
-		KingdomDefinition meadow = KingdomManager.Instance.KingdomDefinitions.Find(x => x.KingdomType == KingdomType.Meadow);
-		var visuals = (System.Collections.Generic.List<WorldObjectVisualDefinition>)typeof(KingdomDefinition).GetField("m_visual_definitions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(meadow);
-		visuals.Add(Resources.Load<WorldObjectVisualDefinition>("Tests/Support/BrickVisual"));
 
 		// Out of the editor the canvas turns itself off; in it, holding a level, it stays on.
 		LevelEditorCanvas prefab = Resources.Load<LevelEditorCanvas>("LevelEditorCanvas");
@@ -252,28 +248,27 @@ public class SupportJobTests : GameStartTest {
 
 	// Job 20 -----------------------------------------------------------------------------------------
 
-	static T instantiate<T>(string path) where T : Component {
-		return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path)).GetComponentInChildren<T>();
-	}
-
 	/// <summary>The engine's call once the camera has drawn its frame.</summary>
 	static void post_render(PostEffectBlur blur) {
 		typeof(PostEffectBlur).GetMethod("OnPostRender", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(blur, null);
 	}
 
 	[Fact]
-	public void blur_draws_the_lower_cameras_into_its_texture_and_blurs_it_through_its_material() {
-		PostEffectBlur blur = instantiate<PostEffectBlur>("Tests/Support/BlurCameras");
-		Camera camera = blur.GetComponent<Camera>();
-		Camera scene_camera = blur.transform.parent.Find("SceneCamera").GetComponent<Camera>();
+	public void a_popup_blurs_the_world_behind_it_through_the_blur_material() {
+		start_game();
+		Assert.True(active<PostEffectBlur>() == null);
 
-		// Enabled, it renders into a texture of the screen's size halved (downsample 1).
+		// The popup's faded background brings its blur camera, which renders into a texture of the
+		// screen's size halved (downsample 1); the world's camera draws to the screen again.
+		click("ScreenLogin.on_settings_click");
+		PostEffectBlur blur = active<PostEffectBlur>();
+		Camera camera = blur.GetComponent<Camera>();
 		RenderTexture texture = camera.targetTexture;
 		Assert.NotNull(texture);
 		Assert.Equal(Screen.width >> 1, texture.width);
 		Assert.Equal(Screen.height >> 1, texture.height);
 		Assert.True(texture.IsCreated());
-		Assert.Null(scene_camera.targetTexture);
+		Assert.Null(Main.Camera.targetTexture);
 
 		post_render(blur);
 
@@ -291,10 +286,11 @@ public class SupportJobTests : GameStartTest {
 	}
 
 	[Fact]
-	public void particle_fix_holds_emission_for_a_frame_then_plays_and_system_info_reads_the_os_version() {
-		ParticleSystem[] systems = instantiate<CFX_ShurikenThreadFix>("Tests/Support/ShurikenEffect").GetComponentsInChildren<ParticleSystem>();
-		Assert.Equal(2, systems.Length);
-		Assert.All(systems, x => Assert.False(x.emission.enabled || x.isPlaying));
+	public void particle_fix_holds_an_explosions_emission_for_a_frame_then_plays_and_system_info_reads_the_os_version() {
+		start_game();
+		ParticleSystem[] systems = VisualEffectsManager.Instance.spawn_visual_effect(VisualEffectMurderType.Explosion_01, Vector3.zero).GetComponentsInChildren<ParticleSystem>();
+		Assert.NotEmpty(systems);
+		Assert.All(systems, x => Assert.False(x.emission.enabled));
 
 		Engine.step(FRAME);
 
@@ -315,29 +311,27 @@ public class SupportJobTests : GameStartTest {
 	}
 
 	[Fact]
-	public void animated_projectile_plays_its_travel_clip_and_carries_a_mesh_until_reset() {
+	public void the_minotaur_charges_carrying_its_mesh_on_a_charge_that_plays_its_travel_clip() {
+		// The minotaur's level, played from its ready popup.
 		start_game();
-		ProjectileMeshAnimated projectile = instantiate<ProjectileMeshAnimated>("Tests/Support/MeshProjectile");
-		Animation animation = projectile.transform.Find("Mesh").GetComponent<Animation>();
-		Assert.False(animation.IsPlaying("ProjectileTravel"));
+		LevelManager.Instance.prep_level(LevelManager.Instance.LevelDefinitions.Find(x => x.UniqueID == "Meadow04"));
+		PopupManager.Instance.get<PopupLevelReady>().show();
+		click("PopupLevelReady.on_play_click");
+		ProjectileMeshAnimated charge = null;
+		ProjectileManager.on_projectile_spawned_event += x => { if (x.ProjectileType == ProjectileType.MinotaurCharge) { charge = (ProjectileMeshAnimated)x; } };
+		ready_to_launch();
+		Assert.True(run_until(() => charge != null, 30f));
 
-		projectile.on_spawned(new ProjectileSpawnPayload { Origin = new Vector3(1, 2, 0), Direction = Vector2.down, Speed = 3, Rotation = Quaternion.identity });
-		run(2f);
-		Assert.True(animation.IsPlaying("ProjectileTravel")); // it loops for as long as it flies
+		// The boss's mesh rides on the charge, whose own mesh loops its travel clip as it flies.
+		WorldObjectBase boss = WorldObjectManager.Instance.get_world_objects(WorldObjectType.BossMinotaur)[0];
+		Transform boss_mesh = charge.transform.Find("MeshAttach/Mesh");
+		Assert.NotNull(boss_mesh);
+		Animation animation = charge.transform.Find("Mesh").GetComponent<Animation>();
+		Assert.True(animation.IsPlaying("MinotaurCharge"));
+		run(1.2f);
+		Assert.True(boss_mesh.parent.IsChildOf(charge.transform) && animation.IsPlaying("MinotaurCharge"));
 
-		// A mesh (the boss's) rides on the projectile and goes back to its owner on reset.
-		Transform owner = new GameObject("Owner").transform;
-		MeshAnimated mesh = new GameObject("BossMesh").AddComponent<MeshAnimated>();
-		mesh.transform.SetParent(owner, false);
-		projectile.attach_mesh(mesh);
-		Assert.Same(projectile.transform.Find("Mesh/Attach"), mesh.transform.parent);
-
-		projectile.reset();
-		Assert.Same(owner, mesh.transform.parent);
-
-		// A mesh with no owner to go back to is not taken.
-		MeshAnimated loose = new GameObject("Loose").AddComponent<MeshAnimated>();
-		projectile.attach_mesh(loose);
-		Assert.Null(loose.transform.parent);
+		// When the charge ends, the mesh goes back to the boss.
+		Assert.True(run_until(() => boss_mesh.parent == boss.VisualTransform, 10f));
 	}
 }

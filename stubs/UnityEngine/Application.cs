@@ -1,5 +1,5 @@
 // Stand-in for the game engine's Application, Input, SystemInfo and PlayerPrefs: a device with no
-// keyboard or touch pressed, data kept in a folder of the run.
+// keyboard or touch pressed, data kept in a folder of the run, online unless the run sets DEVICE_OFFLINE=1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,7 @@ namespace UnityEngine {
 		public static string version { get; set; } = "1.0";
 		public static bool runInBackground { get; set; }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
+		public static NetworkReachability internetReachability { get; set; } = Environment.GetEnvironmentVariable("DEVICE_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool isQuitRequested { get; private set; }
 
 		/// <summary>The folder of the run: UNITY_DATA_PATH when set, else "data" beside the working folder.</summary>

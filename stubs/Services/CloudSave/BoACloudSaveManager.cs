@@ -1,7 +1,7 @@
 // Stand-in for the game's cloud save link (posting the save under the Facebook user, loading it
-// back after a login). The cloud save server is not there: after a Facebook login the header load
-// fails (GCCloudSaveManager reports it), so no save is ever loaded and on_load_complete_event is
-// never raised; a post needs a logged-in user and reaches nothing, so nothing is ever posted.
+// back after a login). The cloud holds no save yet for the player: after a Facebook login the
+// header loads empty and the load completes with nothing in it (the progression index unchanged);
+// a post needs a logged-in user and is not kept, so the save stays on the device.
 using System;
 
 public static class BoACloudSaveManager {
@@ -16,12 +16,12 @@ public static class BoACloudSaveManager {
 		if (s_setup) { return; }
 		s_setup = true;
 		GCFacebookManager.on_login_complete_event += () => {
-			GCCloudSaveManager.load_header(GCFacebookManager.Instance.CurrentUser.Id);
+			GCCloudSaveManager.load_header(GCFacebookManager.Instance.CurrentUser.Id, () => { on_load_complete_event?.Invoke(false); });
 		};
 	}
 
 	public static void post() {
 		if (!GCFacebookManager.Instance.IsLoggedIn) { return; }
-		UnityEngine.Debug.Log("Cloud save: the server can not be reached, the save stays on the device");
+		UnityEngine.Debug.Log("Cloud save: the cloud keeps no save, the save stays on the device");
 	}
 }

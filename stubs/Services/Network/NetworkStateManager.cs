@@ -1,8 +1,7 @@
-// Stand-in for the network-state service (connectivity watch and network date query). Decision:
-// the only network service the game asks for here is the date, and network time answers the
-// machine's clock, which is always reachable; so the state is connected (true) for the whole run
-// and never changes, and no address is called. A date query answers on the next frame, as a real
-// query answers later, with the machine's clock in UTC; stop() drops a query not yet answered.
+// Stand-in for the network-state service (connectivity watch and network date query). The state
+// is the device's (Application.internetReachability): connected unless the run sets DEVICE_OFFLINE=1,
+// and it never changes during a run; no address is called. A date query answers on the next frame,
+// as a real query answers later, with the machine's clock in UTC; stop() drops a query not yet answered.
 using System;
 
 public static class NetworkStateManager {
@@ -11,7 +10,7 @@ public static class NetworkStateManager {
 	public static event Action<bool> OnConnectedEvent;
 	public static event Action<DateTime> on_date_set_event;
 
-	public static bool isConnected { get; } = true;
+	public static bool isConnected { get { return UnityEngine.Application.internetReachability != UnityEngine.NetworkReachability.NotReachable; } }
 
 	public static void query_network_date() {
 		int query = ++s_query;
