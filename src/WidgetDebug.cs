@@ -279,10 +279,12 @@ public class WidgetDebug : MonoBehaviour
 		debug_menu.insert_into_menu("Current: " + MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
 		debug_menu.insert_into_menu("Index++", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex + 1);
 		});
 
 		debug_menu.insert_into_menu("Index--", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex - 1);
 		});
 
 		debug_menu.insert_into_menu("Unlock All", delegate()
@@ -1745,6 +1747,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("[BB0000]Clear", delegate ()
 		{
+			Main.debug_change_session(-Main.Session);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1757,18 +1760,22 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("+1", delegate ()
 		{
+			Main.debug_change_session(1);
 		});
 
 		debug_menu.insert_into_menu("+10", delegate ()
 		{
+			Main.debug_change_session(10);
 		});
 
 		debug_menu.insert_into_menu("+100", delegate ()
 		{
+			Main.debug_change_session(100);
 		});
 
 		debug_menu.insert_into_menu("+1,000", delegate ()
 		{
+			Main.debug_change_session(1000);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1781,18 +1788,22 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("-1", delegate ()
 		{
+			Main.debug_change_session(-1);
 		});
 
 		debug_menu.insert_into_menu("-10", delegate ()
 		{
+			Main.debug_change_session(-10);
 		});
 
 		debug_menu.insert_into_menu("-100", delegate ()
 		{
+			Main.debug_change_session(-100);
 		});
 
 		debug_menu.insert_into_menu("-1,000", delegate ()
 		{
+			Main.debug_change_session(-1000);
 		});
 
 		open_sub_menu(debug_menu);
@@ -2066,6 +2077,7 @@ public class WidgetDebug : MonoBehaviour
 
 	private void set_level_progression_index(LevelDefinition level_definition)
 	{
+		MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(level_definition.Index);
 	}
 
 	#region Toggle Info

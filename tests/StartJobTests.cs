@@ -270,4 +270,21 @@ public class StartJobTests : GameStartTest {
 		pick("...Go Back"); // the gems menu again, with the new amount
 		Assert.NotNull(Array.Find(UnityEngine.Object.FindObjectsOfType<DropDownListItem>(), x => x.GetComponent<UILabel>().text == "Gems: 110"));
 	}
+
+	[Fact]
+	public void debug_menu_raises_the_progression_index_and_the_session() {
+		start_game();
+		click("WidgetDebug.on_debug_click");
+		pick("Level Manager...");
+		pick("Index++");
+		pick("Index++");
+		Assert.Equal(2, LevelManager.Instance.CurrentProgressionIndex);
+
+		pick("...Go Back");
+		pick("System...");
+		pick("Session...");
+		pick("Add...");
+		pick("+1");
+		Assert.Equal(2, Main.Session);
+	}
 }
