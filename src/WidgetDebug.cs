@@ -289,12 +289,14 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Unlock All", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(MonoBehaviourSingleton<LevelManager>.Instance.LevelDefinitions.Count - 1);
 		});
 
 		debug_menu.insert_into_menu("Load Level...", on_level_specific_menu);
 		debug_menu.insert_into_menu("Set Index...", on_level_progression_index_menu);
 		debug_menu.insert_into_menu("Set ScoreTier to 3", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_level_unlock_score(ScoreTier.Three);
 		});
 
 		if (MonoBehaviourSingleton<LevelManager>.Instance.LevelLock != null)
@@ -430,14 +432,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("End in 5:00", delegate()
 			{
+				MonoBehaviourSingleton<LevelManager>.Instance.LevelLock.debug_end_early(300f);
 			});
 
 			debug_menu.insert_into_menu("End in 1:00", delegate()
 			{
+				MonoBehaviourSingleton<LevelManager>.Instance.LevelLock.debug_end_early(60f);
 			});
 
 			debug_menu.insert_into_menu("End now", delegate()
 			{
+				MonoBehaviourSingleton<LevelManager>.Instance.LevelLock.debug_end_early(0f);
 			});
 		}
 
@@ -537,18 +542,22 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("+ 1.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(1f);
 		});
 
 		debug_menu.insert_into_menu("- 1.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(-1f);
 		});
 
 		debug_menu.insert_into_menu("+ 0.1", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(0.1f);
 		});
 
 		debug_menu.insert_into_menu("- 0.1", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(-0.1f);
 		});
 
 		open_sub_menu(debug_menu);
@@ -561,26 +570,32 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Max", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.MaxAssistPoints);
 		});
 
 		debug_menu.insert_into_menu("Min", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(-MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.MaxAssistPoints);
 		});
 
 		debug_menu.insert_into_menu("+ 1000.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(1000f);
 		});
 
 		debug_menu.insert_into_menu("- 1000.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(-1000f);
 		});
 
 		debug_menu.insert_into_menu("+ 100.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(100f);
 		});
 
 		debug_menu.insert_into_menu("- 100.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(-100f);
 		});
 
 		open_sub_menu(debug_menu);
@@ -608,6 +623,8 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready Early", delegate()
 			{
+				MonoBehaviourSingleton<PowerUpManager>.Instance.debug_ready_incent();
+				PopupPowerUpIncent.debug_auto_show_early();
 			});
 		}
 		open_sub_menu(debug_menu);
@@ -672,6 +689,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Reset All", delegate ()
 		{
+			MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_reset_all();
 		});
 
 		open_sub_menu(debug_menu);
@@ -796,6 +814,7 @@ public class WidgetDebug : MonoBehaviour
 			debug_menu.insert_into_menu("Unavailable::Already Purchased");
 			debug_menu.insert_into_menu("Reset Purchase History", delegate()
 			{
+				SaveSystem.delete_matching_keys("ProductBase::NumPurchases::");
 			});
 		}
 		else
@@ -805,6 +824,7 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				PopupLivesMaxIAP.debug_auto_show_early();
 			});
 		}
 
@@ -828,14 +848,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_ready_life_early(300f);
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_ready_life_early(60f);
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_ready_life_early(0f);
 			});
 		}
 
@@ -949,10 +972,15 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Complete All Tutorials", delegate()
 		{
+			foreach (Type tutorial_type in typeof(TutorialBase).Assembly.GetTypes().Where(x => x.IsSubclassOf(typeof(TutorialBase))))
+			{
+				SaveSystem.set_bool("TutorialBase::Complete::" + tutorial_type.Name, true);
+			}
 		});
 
 		debug_menu.insert_into_menu("Reset All Tutorials", delegate()
 		{
+			SaveSystem.delete_matching_keys("TutorialBase::Complete::");
 		});
 
 		debug_menu.insert_into_menu("Change Debug Anchor", change_anchor);
@@ -1237,26 +1265,32 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Skip Global Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_global_interstitial_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip External Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_external_interstitial_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip Global Frequency Cap Timer", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_global_frequency_cap_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip External Frequency Cap Timer", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_external_frequency_cap_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip Levels Attempted Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_levels_attempted_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip Levels Complete Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_levels_completed_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Request Interstitial", delegate()
@@ -1266,6 +1300,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Force Show Interstitial", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_force_show_interstitial();
 		});
 
 		open_sub_menu(debug_menu);
@@ -1388,14 +1423,17 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Ready in 5:00", delegate()
 		{
+			PopupDailyGift.debug_ready_gift_early(300f);
 		});
 
 		debug_menu.insert_into_menu("Ready in 1:00", delegate()
 		{
+			PopupDailyGift.debug_ready_gift_early(60f);
 		});
 
 		debug_menu.insert_into_menu("Ready now", delegate()
 		{
+			PopupDailyGift.debug_ready_gift_early(0f);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1453,6 +1491,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Delete Saved Data", delegate()
 		{
+			MonoBehaviourSingleton<SocialManager>.Instance.debug_delete_save_data();
 		});
 
 		open_sub_menu(debug_menu);
@@ -1480,14 +1519,17 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Ready in 5:00", delegate()
 		{
+			InternalInterstitialPopupFacebookInvite.debug_set_cooldown(TimeSpan.FromMinutes(5));
 		});
 
 		debug_menu.insert_into_menu("Ready in 1:00", delegate()
 		{
+			InternalInterstitialPopupFacebookInvite.debug_set_cooldown(TimeSpan.FromMinutes(1));
 		});
 
 		debug_menu.insert_into_menu("Ready now", delegate()
 		{
+			InternalInterstitialPopupFacebookInvite.debug_set_cooldown(TimeSpan.Zero);
 		});
 
 		Action show_popup_now = delegate()
@@ -1521,14 +1563,17 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Ready in 5:00", delegate()
 		{
+			InternalInterstitialPopupFacebookLogin.debug_set_cooldown(TimeSpan.FromMinutes(5));
 		});
 
 		debug_menu.insert_into_menu("Ready in 1:00", delegate()
 		{
+			InternalInterstitialPopupFacebookLogin.debug_set_cooldown(TimeSpan.FromMinutes(1));
 		});
 
 		debug_menu.insert_into_menu("Ready now", delegate()
 		{
+			InternalInterstitialPopupFacebookLogin.debug_set_cooldown(TimeSpan.Zero);
 		});
 
 		debug_menu.insert_into_menu("Show now", delegate()
@@ -1845,14 +1890,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				InternalInterstitialPopupTapjoySale.debug_set_cooldown(TimeSpan.FromMinutes(5));
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				InternalInterstitialPopupTapjoySale.debug_set_cooldown(TimeSpan.FromMinutes(1));
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				InternalInterstitialPopupTapjoySale.debug_set_cooldown(TimeSpan.Zero);
 			});
 
 			debug_menu.insert_into_menu("Show now", delegate()
@@ -1893,14 +1941,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				InternalInterstitialPopupGemSale.debug_set_cooldown(TimeSpan.FromMinutes(5));
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				InternalInterstitialPopupGemSale.debug_set_cooldown(TimeSpan.FromMinutes(1));
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				InternalInterstitialPopupGemSale.debug_set_cooldown(TimeSpan.Zero);
 			});
 
 			debug_menu.insert_into_menu("Show now", delegate()
@@ -1965,14 +2016,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				InternalInterstitialPopupStarterPack.debug_set_cooldown(TimeSpan.FromMinutes(5));
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				InternalInterstitialPopupStarterPack.debug_set_cooldown(TimeSpan.FromMinutes(1));
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				InternalInterstitialPopupStarterPack.debug_set_cooldown(TimeSpan.Zero);
 			});
 
 			debug_menu.insert_into_menu("Show now", delegate()
@@ -1994,6 +2048,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Reset Purchase History", delegate()
 		{
+			SaveSystem.delete_matching_keys("ProductBase::NumPurchases::");
 		});
 
 		open_sub_menu(debug_menu);
