@@ -279,20 +279,24 @@ public class WidgetDebug : MonoBehaviour
 		debug_menu.insert_into_menu("Current: " + MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
 		debug_menu.insert_into_menu("Index++", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex + 1);
 		});
 
 		debug_menu.insert_into_menu("Index--", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex - 1);
 		});
 
 		debug_menu.insert_into_menu("Unlock All", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(MonoBehaviourSingleton<LevelManager>.Instance.LevelDefinitions.Count - 1);
 		});
 
 		debug_menu.insert_into_menu("Load Level...", on_level_specific_menu);
 		debug_menu.insert_into_menu("Set Index...", on_level_progression_index_menu);
 		debug_menu.insert_into_menu("Set ScoreTier to 3", delegate()
 		{
+			MonoBehaviourSingleton<LevelManager>.Instance.debug_set_level_unlock_score(ScoreTier.Three);
 		});
 
 		if (MonoBehaviourSingleton<LevelManager>.Instance.LevelLock != null)
@@ -428,14 +432,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("End in 5:00", delegate()
 			{
+				MonoBehaviourSingleton<LevelManager>.Instance.LevelLock.debug_end_early(300f);
 			});
 
 			debug_menu.insert_into_menu("End in 1:00", delegate()
 			{
+				MonoBehaviourSingleton<LevelManager>.Instance.LevelLock.debug_end_early(60f);
 			});
 
 			debug_menu.insert_into_menu("End now", delegate()
 			{
+				MonoBehaviourSingleton<LevelManager>.Instance.LevelLock.debug_end_early(0f);
 			});
 		}
 
@@ -535,18 +542,22 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("+ 1.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(1f);
 		});
 
 		debug_menu.insert_into_menu("- 1.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(-1f);
 		});
 
 		debug_menu.insert_into_menu("+ 0.1", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(0.1f);
 		});
 
 		debug_menu.insert_into_menu("- 0.1", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_player_rating(-0.1f);
 		});
 
 		open_sub_menu(debug_menu);
@@ -559,26 +570,32 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Max", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.MaxAssistPoints);
 		});
 
 		debug_menu.insert_into_menu("Min", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(-MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.MaxAssistPoints);
 		});
 
 		debug_menu.insert_into_menu("+ 1000.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(1000f);
 		});
 
 		debug_menu.insert_into_menu("- 1000.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(-1000f);
 		});
 
 		debug_menu.insert_into_menu("+ 100.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(100f);
 		});
 
 		debug_menu.insert_into_menu("- 100.0", delegate ()
 		{
+			MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.debug_change_assist_points(-100f);
 		});
 
 		open_sub_menu(debug_menu);
@@ -606,6 +623,8 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready Early", delegate()
 			{
+				MonoBehaviourSingleton<PowerUpManager>.Instance.debug_ready_incent();
+				PopupPowerUpIncent.debug_auto_show_early();
 			});
 		}
 		open_sub_menu(debug_menu);
@@ -670,6 +689,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Reset All", delegate ()
 		{
+			MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_reset_all();
 		});
 
 		open_sub_menu(debug_menu);
@@ -794,6 +814,7 @@ public class WidgetDebug : MonoBehaviour
 			debug_menu.insert_into_menu("Unavailable::Already Purchased");
 			debug_menu.insert_into_menu("Reset Purchase History", delegate()
 			{
+				SaveSystem.delete_matching_keys("ProductBase::NumPurchases::");
 			});
 		}
 		else
@@ -803,6 +824,7 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				PopupLivesMaxIAP.debug_auto_show_early();
 			});
 		}
 
@@ -826,14 +848,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_ready_life_early(300f);
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_ready_life_early(60f);
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				MonoBehaviourSingleton<PlayerResourceManager>.Instance.debug_ready_life_early(0f);
 			});
 		}
 
@@ -947,10 +972,15 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Complete All Tutorials", delegate()
 		{
+			foreach (Type tutorial_type in typeof(TutorialBase).Assembly.GetTypes().Where(x => x.IsSubclassOf(typeof(TutorialBase))))
+			{
+				SaveSystem.set_bool("TutorialBase::Complete::" + tutorial_type.Name, true);
+			}
 		});
 
 		debug_menu.insert_into_menu("Reset All Tutorials", delegate()
 		{
+			SaveSystem.delete_matching_keys("TutorialBase::Complete::");
 		});
 
 		debug_menu.insert_into_menu("Change Debug Anchor", change_anchor);
@@ -1235,26 +1265,32 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Skip Global Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_global_interstitial_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip External Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_external_interstitial_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip Global Frequency Cap Timer", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_global_frequency_cap_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip External Frequency Cap Timer", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_external_frequency_cap_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip Levels Attempted Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_levels_attempted_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Skip Levels Complete Cooldown", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_skip_levels_completed_cooldown();
 		});
 
 		debug_menu.insert_into_menu("Request Interstitial", delegate()
@@ -1264,6 +1300,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Force Show Interstitial", delegate()
 		{
+			MonoBehaviourSingleton<AdManager>.Instance.debug_force_show_interstitial();
 		});
 
 		open_sub_menu(debug_menu);
@@ -1386,14 +1423,17 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Ready in 5:00", delegate()
 		{
+			PopupDailyGift.debug_ready_gift_early(300f);
 		});
 
 		debug_menu.insert_into_menu("Ready in 1:00", delegate()
 		{
+			PopupDailyGift.debug_ready_gift_early(60f);
 		});
 
 		debug_menu.insert_into_menu("Ready now", delegate()
 		{
+			PopupDailyGift.debug_ready_gift_early(0f);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1451,6 +1491,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Delete Saved Data", delegate()
 		{
+			MonoBehaviourSingleton<SocialManager>.Instance.debug_delete_save_data();
 		});
 
 		open_sub_menu(debug_menu);
@@ -1478,14 +1519,17 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Ready in 5:00", delegate()
 		{
+			InternalInterstitialPopupFacebookInvite.debug_set_cooldown(TimeSpan.FromMinutes(5));
 		});
 
 		debug_menu.insert_into_menu("Ready in 1:00", delegate()
 		{
+			InternalInterstitialPopupFacebookInvite.debug_set_cooldown(TimeSpan.FromMinutes(1));
 		});
 
 		debug_menu.insert_into_menu("Ready now", delegate()
 		{
+			InternalInterstitialPopupFacebookInvite.debug_set_cooldown(TimeSpan.Zero);
 		});
 
 		Action show_popup_now = delegate()
@@ -1519,14 +1563,17 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Ready in 5:00", delegate()
 		{
+			InternalInterstitialPopupFacebookLogin.debug_set_cooldown(TimeSpan.FromMinutes(5));
 		});
 
 		debug_menu.insert_into_menu("Ready in 1:00", delegate()
 		{
+			InternalInterstitialPopupFacebookLogin.debug_set_cooldown(TimeSpan.FromMinutes(1));
 		});
 
 		debug_menu.insert_into_menu("Ready now", delegate()
 		{
+			InternalInterstitialPopupFacebookLogin.debug_set_cooldown(TimeSpan.Zero);
 		});
 
 		debug_menu.insert_into_menu("Show now", delegate()
@@ -1745,6 +1792,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("[BB0000]Clear", delegate ()
 		{
+			Main.debug_change_session(-Main.Session);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1757,18 +1805,22 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("+1", delegate ()
 		{
+			Main.debug_change_session(1);
 		});
 
 		debug_menu.insert_into_menu("+10", delegate ()
 		{
+			Main.debug_change_session(10);
 		});
 
 		debug_menu.insert_into_menu("+100", delegate ()
 		{
+			Main.debug_change_session(100);
 		});
 
 		debug_menu.insert_into_menu("+1,000", delegate ()
 		{
+			Main.debug_change_session(1000);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1781,18 +1833,22 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("-1", delegate ()
 		{
+			Main.debug_change_session(-1);
 		});
 
 		debug_menu.insert_into_menu("-10", delegate ()
 		{
+			Main.debug_change_session(-10);
 		});
 
 		debug_menu.insert_into_menu("-100", delegate ()
 		{
+			Main.debug_change_session(-100);
 		});
 
 		debug_menu.insert_into_menu("-1,000", delegate ()
 		{
+			Main.debug_change_session(-1000);
 		});
 
 		open_sub_menu(debug_menu);
@@ -1834,14 +1890,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				InternalInterstitialPopupTapjoySale.debug_set_cooldown(TimeSpan.FromMinutes(5));
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				InternalInterstitialPopupTapjoySale.debug_set_cooldown(TimeSpan.FromMinutes(1));
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				InternalInterstitialPopupTapjoySale.debug_set_cooldown(TimeSpan.Zero);
 			});
 
 			debug_menu.insert_into_menu("Show now", delegate()
@@ -1882,14 +1941,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				InternalInterstitialPopupGemSale.debug_set_cooldown(TimeSpan.FromMinutes(5));
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				InternalInterstitialPopupGemSale.debug_set_cooldown(TimeSpan.FromMinutes(1));
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				InternalInterstitialPopupGemSale.debug_set_cooldown(TimeSpan.Zero);
 			});
 
 			debug_menu.insert_into_menu("Show now", delegate()
@@ -1954,14 +2016,17 @@ public class WidgetDebug : MonoBehaviour
 
 			debug_menu.insert_into_menu("Ready in 5:00", delegate()
 			{
+				InternalInterstitialPopupStarterPack.debug_set_cooldown(TimeSpan.FromMinutes(5));
 			});
 
 			debug_menu.insert_into_menu("Ready in 1:00", delegate()
 			{
+				InternalInterstitialPopupStarterPack.debug_set_cooldown(TimeSpan.FromMinutes(1));
 			});
 
 			debug_menu.insert_into_menu("Ready now", delegate()
 			{
+				InternalInterstitialPopupStarterPack.debug_set_cooldown(TimeSpan.Zero);
 			});
 
 			debug_menu.insert_into_menu("Show now", delegate()
@@ -1983,6 +2048,7 @@ public class WidgetDebug : MonoBehaviour
 
 		debug_menu.insert_into_menu("Reset Purchase History", delegate()
 		{
+			SaveSystem.delete_matching_keys("ProductBase::NumPurchases::");
 		});
 
 		open_sub_menu(debug_menu);
@@ -2066,6 +2132,7 @@ public class WidgetDebug : MonoBehaviour
 
 	private void set_level_progression_index(LevelDefinition level_definition)
 	{
+		MonoBehaviourSingleton<LevelManager>.Instance.debug_set_current_progression_index(level_definition.Index);
 	}
 
 	#region Toggle Info
