@@ -65,19 +65,15 @@ public abstract class TutorialBase : MonoBehaviour
 		MonoBehaviourSingleton<TutorialManager>.Instance.show<T>(target);
 	}
 
-	/// <summary>Shows T at a map button when the map is the active screen and the button is showing.</summary>
+	/// <summary>Shows T at a map button when the map is the active screen and the button is showing, both when asked and when its turn comes.</summary>
 	protected static void show_at_map_button<T>(Func<ScreenMap, Transform> button) where T : TutorialBase
 	{
-		if (!MonoBehaviourSingleton<ScreenManager>.Instance.is_active<ScreenMap>())
-		{
-			return;
-		}
+		ScreenManager screens = MonoBehaviourSingleton<ScreenManager>.Instance;
+		Func<bool> can_show = () => screens.is_active<ScreenMap>() && button(screens.get<ScreenMap>()).gameObject.activeInHierarchy;
 
-		Transform target = button(MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenMap>());
-
-		if (target.gameObject.activeInHierarchy)
+		if (can_show())
 		{
-			show<T>(target);
+			MonoBehaviourSingleton<TutorialManager>.Instance.show<T>(button(screens.get<ScreenMap>()), can_show);
 		}
 	}
 

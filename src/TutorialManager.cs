@@ -14,6 +14,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 		public Type TutorialType;
 		public Func<TutorialBase> Create;
 		public Transform Target;
+		public Func<bool> CanShow;
 	}
 
 	private List<PendingTutorial> m_pending = new List<PendingTutorial>();
@@ -26,9 +27,10 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 
 	/// <summary>
 	/// Queues a tutorial of type T, pointing at target, unless it is complete or already waiting.
-	/// The queue is looked at on the next frame, once what asked for it has settled.
+	/// The queue is looked at on the next frame, once what asked for it has settled; a tutorial
+	/// that can_show says can no longer show where the player is then is dropped.
 	/// </summary>
-	public void show<T>(Transform target = null) where T : TutorialBase
+	public void show<T>(Transform target = null, Func<bool> can_show = null) where T : TutorialBase
 	{
 		if (TutorialBase.is_complete(typeof(T)) || m_pending.Exists(x => x.TutorialType == typeof(T)) || (is_any_active() && m_active is T))
 		{
@@ -39,7 +41,8 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 		{
 			TutorialType = typeof(T),
 			Create = () => UIPrefabReferences.instantiate<T>(transform),
-			Target = target
+			Target = target,
+			CanShow = can_show
 		});
 
 		GameHelper.wait_to_call(this, show_next);
@@ -52,7 +55,7 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 			PendingTutorial pending = m_pending[0];
 			m_pending.RemoveAt(0);
 
-			if (TutorialBase.is_complete(pending.TutorialType))
+			if (TutorialBase.is_complete(pending.TutorialType) || (pending.CanShow != null && !pending.CanShow()))
 			{
 				continue;
 			}
