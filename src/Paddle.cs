@@ -115,7 +115,8 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
 		BallBounces = 0;
 		IsMagnetic = false;
 
-		// A fresh length is picked for every level.
+		// A fresh length is picked for every level; the assist points spent on it once the level's
+		// objects are loaded are applied when its setup completes.
 		m_collider_length.register(this);
 		apply_collider_length();
 	}
@@ -182,6 +183,7 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
 		m_status_effects.set_up();
 
 		LevelManager.on_level_setup_start_event += on_level_setup_start_listener;
+		LevelManager.on_level_setup_complete_event += apply_collider_length;
 		LevelManager.on_level_quit_event += on_level_quit_listener;
 		BallManager.on_ball_state_changed_event += on_ball_state_changed_listener;
 	}
@@ -189,6 +191,7 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
 	private void OnDestroy()
 	{
 		LevelManager.on_level_setup_start_event -= on_level_setup_start_listener;
+		LevelManager.on_level_setup_complete_event -= apply_collider_length;
 		LevelManager.on_level_quit_event -= on_level_quit_listener;
 		BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
 	}
