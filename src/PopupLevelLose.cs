@@ -10,6 +10,7 @@ public class PopupLevelLose : PopupTimed
 	{
 		base.on_dismiss_start();
 
-		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelFailed>().show();
+		// Shown once this banner is off the popup stack, so the stack does not show it a second time.
+		GameHelper.wait_to_call(MonoBehaviourSingleton<PopupManager>.Instance, () => MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelFailed>().show());
 	}
 }

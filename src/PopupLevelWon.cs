@@ -19,6 +19,7 @@ public class PopupLevelWon : PopupTimed
 	{
 		base.on_dismiss_start();
 
-		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelComplete>().show();
+		// Shown once this banner is off the popup stack, so the stack does not show it a second time.
+		GameHelper.wait_to_call(MonoBehaviourSingleton<PopupManager>.Instance, () => MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelComplete>().show());
 	}
 }

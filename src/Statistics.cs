@@ -99,8 +99,8 @@ public static class Statistics {
 		LevelManager.on_level_setup_start_event += on_level_setup_start_listener;
 		LevelManager.on_level_setup_complete_event -= on_level_setup_complete_listener;
 		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
-		LevelManager.on_level_quit_event -= on_level_quit_listener;
-		LevelManager.on_level_quit_event += on_level_quit_listener;
+		LevelManager.on_level_quiting_event -= on_level_quiting_listener;
+		LevelManager.on_level_quiting_event += on_level_quiting_listener;
 		PlayerResource.on_resource_changed_event -= on_resource_changed_listener;
 		PlayerResource.on_resource_changed_event += on_resource_changed_listener;
 		PowerUpManager.on_incent_activated_event -= on_incent_activated_listener;
@@ -146,7 +146,7 @@ public static class Statistics {
 		SaveSystem.set_int(level_key(s_level_definition, "AssistPoints"), MonoBehaviourSingleton<DynamicDifficultyManager>.Instance.CurrentLevelAssistPoints);
 	}
 
-	private static void on_level_quit_listener(LevelQuitSource source) {
+	private static void on_level_quiting_listener(LevelQuitSource source) {
 		if (s_level_definition == null) { return; }
 
 		float play_time = Time.time - s_level_start_time;

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Retro;
 using UnityEngine;
 using Xunit;
@@ -54,13 +55,8 @@ public class LevelJobTests : GameStartTest {
 		Assert.True(SaveSystem.get_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY) == 1);
 	}
 
-	[Fact]
-	public void a_level_whose_balls_all_fall_is_lost_and_its_life_is_spent() {
-		start_at_map();
-		int lives = amount(PlayerResourceType.Lives);
-		play_level(0);
-
-		// Each ball goes straight up and the paddle is moved away from where it comes down.
+	/// <summary>Each ball goes straight up and the paddle is moved away from where it comes down, until the level's results say it is lost.</summary>
+	static void lose_level() {
 		for (int ball = 0; ball < 3; ++ball) {
 			launch_straight_up();
 			int lost = BallManager.Instance.LostBallCount;
@@ -73,6 +69,14 @@ public class LevelJobTests : GameStartTest {
 		if (active<PopupOutOfBalls>() != null) { click("PopupOutOfBalls.on_decline_click"); }
 		Assert.NotNull(active<PopupLevelLose>());
 		Assert.True(run_until(() => active<PopupLevelFailed>() != null, 5f));
+	}
+
+	[Fact]
+	public void a_level_whose_balls_all_fall_is_lost_and_its_life_is_spent() {
+		start_at_map();
+		int lives = amount(PlayerResourceType.Lives);
+		play_level(0);
+		lose_level();
 
 		Assert.Equal(0, LevelManager.Instance.CurrentProgressionIndex);
 		Assert.Equal(lives - 1, amount(PlayerResourceType.Lives));
@@ -82,6 +86,22 @@ public class LevelJobTests : GameStartTest {
 		Assert.Null(LevelManager.Instance.CurrentLevel);
 		Assert.NotNull(active<ScreenMap>());
 		Assert.Equal(lives - 1, amount(PlayerResourceType.Lives));
+	}
+
+	[Fact]
+	public void the_first_win_counts_its_completion_and_a_lost_level_sends_one_level_failed() {
+		start_at_map();
+		string log = log_of(() => {
+			play_level(0);
+			launch_straight_up();
+			Assert.True(run_until(() => active<PopupLevelComplete>() != null, 60f));
+			click("PopupLevelComplete.on_next_click");
+			play_level(1);
+			lose_level();
+		});
+
+		Assert.Matches(@"\] LevelCompleted .*\[Attempted, 1\], \[Completed, 1\]", log);
+		Assert.Single(Regex.Matches(log, @"\] LevelFailed "));
 	}
 
 	[Fact]
