@@ -100,7 +100,7 @@ public class PopupFacebookSendGifts : PopupFacebookScrollable
 			return new ISortable[0];
 		}
 
-		List<GCFacebookFriend> friends = MonoBehaviourSingleton<SocialManager>.Instance.get_available_friends(m_request_type);
+		List<GCFacebookFriend> friends = MonoBehaviourSingleton<SocialManager>.Instance.get_available_friends("Agreement" + m_request_type);
 		List<ISortable> data = new List<ISortable>(friends.Count);
 
 		foreach (GCFacebookFriend friend in friends)
