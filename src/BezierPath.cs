@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// Moves a target along the bezier curve of its control points over m_duration (for the whole
-/// curve), from T_Start to T_End of it. Options may put the ends on other transforms, the end one
-/// followed as it moves, and turn the target toward where it is heading.
+/// curve), from T_Start to T_End of it. Options may put the ends of a path with fewer than two
+/// control points on other transforms, the end one followed as it moves, and turn the target toward
+/// where it is heading.
 /// </summary>
 public class BezierPath : MonoBehaviour
 {
@@ -22,12 +23,12 @@ public class BezierPath : MonoBehaviour
 		}
 
 		/// <summary>
-		/// Where the curve starts instead of its first control point.
+		/// Where the curve starts when the path has fewer than two control points of its own.
 		/// </summary>
 		public Transform Start { get; set; }
 
 		/// <summary>
-		/// Where the curve ends instead of its last control point.
+		/// Where the curve ends when the path has fewer than two control points of its own.
 		/// </summary>
 		public Transform End { get; set; }
 
@@ -136,14 +137,17 @@ public class BezierPath : MonoBehaviour
 			}
 		}
 
-		if (options.Start != null)
+		// A path of its own (two points or more) keeps its ends; the options' ends stand in for missing ones.
+		bool own_ends = points.Count > 1;
+
+		if (options.Start != null && !own_ends)
 		{
-			if (points.Count > 1) { points[0] = options.Start.position; } else { points.Insert(0, options.Start.position); }
+			points.Insert(0, options.Start.position);
 		}
 
-		if (options.End != null)
+		if (options.End != null && !own_ends)
 		{
-			if (points.Count > 1) { points[points.Count - 1] = options.End.position; } else { points.Add(options.End.position); }
+			points.Add(options.End.position);
 		}
 
 		if (points.Count == 0)
