@@ -10,13 +10,6 @@ using Xunit;
 /// and confirmation popups (job 15), the screens, HUD and toasts (job 16) and the debug menu (job 19).
 /// </summary>
 public class StartJobTests : GameStartTest {
-	static T find<T>(string name) where T : Component {
-		foreach (T component in UnityEngine.Object.FindObjectsOfType<T>()) {
-			if (component.name == name) { return component; }
-		}
-		return null;
-	}
-
 	static Transform child(Component parent, string path) {
 		Transform found = parent.transform.Find(path);
 		Assert.True(found != null, "no " + path + " under " + parent.name);
@@ -83,6 +76,13 @@ public class StartJobTests : GameStartTest {
 
 	// Job 2 ------------------------------------------------------------------------------------------
 
+	/// <summary>The map page of the kingdom.</summary>
+	static WidgetMap page(KingdomType kingdom) {
+		WidgetMapScrollable scrollable = Array.Find(UnityEngine.Object.FindObjectsOfType<WidgetMapScrollable>(), x => x.KingdomType == kingdom);
+		Assert.True(scrollable != null, "no page of " + kingdom);
+		return scrollable.GetComponentInChildren<WidgetMap>();
+	}
+
 	[Fact]
 	public void the_map_shows_the_kingdoms_levels_with_their_stars_and_locks() {
 		SaveSystem.set_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY, 2); // a saved game: two levels done
@@ -95,26 +95,29 @@ public class StartJobTests : GameStartTest {
 
 		ScreenMap map = active<ScreenMap>();
 		Assert.NotNull(map);
-		WidgetMap meadow = find<WidgetMap>("WidgetMapMeadow(Clone)");
-		WidgetMap mushroom = find<WidgetMap>("WidgetMapMushroom(Clone)");
-		Assert.NotNull(meadow);
-		Assert.NotNull(mushroom);
+		WidgetMap meadow = page(KingdomType.Meadow);
+		WidgetMap mushroom = page(KingdomType.Mushroom);
 
 		// done levels: their stars; the current one: active and glowing; later ones: not yet
 		Assert.True(shows(meadow, "Pips/00/ButtonCompleted"));
-		Assert.Equal(new[] { true, true, true }, new[] { shows(meadow, "Pips/00/Stars/0/Filled"), shows(meadow, "Pips/00/Stars/1/Filled"), shows(meadow, "Pips/00/Stars/2/Filled") });
-		Assert.Equal(new[] { true, false, false }, new[] { shows(meadow, "Pips/01/Stars/0/Filled"), shows(meadow, "Pips/01/Stars/1/Filled"), shows(meadow, "Pips/01/Stars/2/Filled") });
+		Assert.Equal(new[] { true, true, true }, new[] { shows(meadow, "Pips/00/Stars/0"), shows(meadow, "Pips/00/Stars/1"), shows(meadow, "Pips/00/Stars/2") });
+		Assert.Equal(new[] { true, false, false }, new[] { shows(meadow, "Pips/01/Stars/0"), shows(meadow, "Pips/01/Stars/1"), shows(meadow, "Pips/01/Stars/2") });
 		Assert.True(shows(meadow, "Pips/02/ButtonActive"));
 		Assert.True(shows(meadow, "Pips/02/ActiveGlow"));
 		Assert.False(shows(meadow, "Pips/02/Stars"));
-		Assert.Equal("4", text(meadow, "Pips/03/Level/Label"));
+		Assert.Equal("4", text(meadow, "Pips/03/Level"));
 		Assert.True(shows(meadow, "Pips/03/ButtonInactive"));
-		// the roadblock ends the Meadow, locked; the next kingdom is under clouds until reached
-		Assert.True(shows(meadow, "Pips/04/Locked"));
-		Assert.False(shows(meadow, "Pips/04/Level"));
-		Assert.False(shows(meadow, "Pips/05"));
-		Assert.True(shows(mushroom, "Requirement/Clouds"));
-		Assert.Equal("5", text(mushroom, "Pips/00/Level/Label"));
+		// the roadblock ends the Meadow's 30 levels, locked; the next kingdom's levels wait, numbered on
+		Assert.True(shows(meadow, "Pips/29/Locked"));
+		Assert.False(shows(meadow, "Pips/29/Level"));
+		Assert.False(shows(meadow, "Pips/30"));
+		Assert.Equal("30", text(mushroom, "Pips/00/Level"));
+		Assert.True(shows(mushroom, "Pips/00/ButtonInactive"));
+		// every kingdom has its page, the last telling of more to come
+		foreach (KingdomType kingdom in new[] { KingdomType.Desert, KingdomType.Tundra, KingdomType.Fishing, KingdomType.Lava, KingdomType.Sky, KingdomType.Realm }) {
+			Assert.True(shows(page(kingdom), "Pips/31"));
+		}
+		Assert.True(shows(page(KingdomType.ComingSoon), "ComingSoon"));
 
 		// a level not reached yet only says when it unlocks
 		tap(child(meadow, "Pips/03/ButtonInactive"));
@@ -127,20 +130,66 @@ public class StartJobTests : GameStartTest {
 
 	[Fact]
 	public void the_roadblock_waits_on_its_timer() {
-		SaveSystem.set_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY, 4);
+		SaveSystem.set_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY, 29);
 		start_game();
 		click("ScreenLogin.on_play_click");
 		run(2f);
 
-		WidgetMap meadow = find<WidgetMap>("WidgetMapMeadow(Clone)");
-		Assert.True(shows(meadow, "Pips/04/Locked"));
-		tap(child(meadow, "Pips/04/ButtonActive"));
+		WidgetMap meadow = page(KingdomType.Meadow);
+		Assert.True(shows(meadow, "Pips/29/Locked"));
+		tap(child(meadow, "Pips/29/ButtonActive"));
 		run(0.5f);
 
 		LevelLock level_lock = LevelManager.Instance.LevelLock;
 		Assert.NotNull(level_lock);
 		Assert.True(level_lock.TimeRemainingSeconds > 0f);
-		Assert.Equal(4, LevelManager.Instance.CurrentProgressionIndex);
+		Assert.Equal(29, LevelManager.Instance.CurrentProgressionIndex);
+	}
+
+	[Fact]
+	public void past_the_final_level_the_story_ends_once_and_the_map_stays_in_use() {
+		start_at_map();
+		LevelManager levels = LevelManager.Instance;
+		int final_level = KingdomManager.Instance.FinalLevelIndex;
+		Assert.True(final_level > 190); // past the story's last chapter
+
+		// The debug menu's Set Index puts the player at the final level (its entry on the menu's last page).
+		click("WidgetDebug.on_debug_click");
+		pick("Level Manager...");
+		pick("Set Index...");
+		string entry = string.Format("{0}   [ {1} ]", levels.LevelDefinitions[final_level].DisplayIndex.ToString("N0"), final_level.ToString("N0"));
+		while (GameObject.Find(entry) == null) { click("WidgetDebug.on_down_click"); }
+		pick(entry);
+		Assert.Equal(final_level, levels.CurrentProgressionIndex);
+		click("WidgetDebug.on_debug_click");
+		run(3f);
+
+		// Won, the final level leads past itself: back on the map the ending shows.
+		while (PopupManager.Instance.is_any_active()) { PopupManager.Instance.navigate_backwards(); run(0.5f); }
+		tap(child(page(KingdomType.Realm), "Pips/31/ButtonActive"));
+		click("PopupLevelReady.on_play_click");
+		Assert.True(run_until(() => {
+			if (PopupManager.Instance.is_any_active()) { PopupManager.Instance.navigate_backwards(); } // the goal, an offer
+			TutorialBase tutorial = active<TutorialBase>();
+			if (tutorial != null) { click(tutorial.GetType().Name + ".dismiss"); }
+			return BallManager.Instance.BallState == BallState.PendingLaunch && !PopupManager.Instance.is_any_active() && tutorial == null;
+		}, 10f));
+		launch_straight_up();
+		foreach (ObjectiveBase objective in levels.CurrentLevel.Objectives) { objective.debug_complete(); }
+		Assert.True(run_until(() => active<PopupLevelComplete>() != null, 30f));
+		click("PopupLevelComplete.on_next_click");
+		Assert.Equal(final_level + 1, levels.CurrentProgressionIndex);
+		Assert.True(run_until(() => active<PopupStoryProgression>() != null, 10f));
+		Assert.True(shows(active<PopupStoryProgression>(), "Pages/Ending"));
+		click("PopupStoryProgression.on_next_click");
+
+		// The ending is read: the map's levels play again, and the ending does not come back.
+		Assert.True(run_until(() => !PopupManager.Instance.is_any_active(), 5f));
+		tap(child(page(KingdomType.Meadow), "Pips/00/ButtonCompleted"));
+		Assert.NotNull(active<PopupLevelReady>());
+		click("PopupLevelReady.on_close_click");
+		run(5f);
+		Assert.Null(active<PopupStoryProgression>());
 	}
 
 	// Job 15 -----------------------------------------------------------------------------------------

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Retro;
 using UnityEngine;
 using Xunit;
@@ -11,12 +10,13 @@ using Xunit;
 /// </summary>
 public class WorldObjectJobTests : GameStartTest {
 	/// <summary>
-	/// Starts the program and plays a test level (one past the level list, so progression and dynamic
-	/// difficulty leave it alone) as the map does: the level is prepped, the level-ready popup shows,
-	/// the picks are made and play is tapped; returns once the first ball waits on the paddle.
+	/// Starts the program and plays a shipped level (the first in the level list made from that layout,
+	/// ahead of the player, so progression and dynamic difficulty leave it alone) as the map does: the
+	/// level is prepped, the level-ready popup shows, the picks are made and play is tapped; returns once
+	/// the first ball waits on the paddle.
 	/// </summary>
-	void play_test_level(int resource_id, LevelType level_type = LevelType.DestroyAll, Action on_level_ready = null) {
-		ready_test_level(resource_id, level_type);
+	void play_level(int layout, Action on_level_ready = null) {
+		ready_level(layout);
 		if (on_level_ready != null) { on_level_ready(); }
 		click("PopupLevelReady.on_play_click");
 		Assert.True(play_until(() => BallManager.Instance.BallState == BallState.PendingLaunch && BallManager.Instance.LaunchBall != null, 10f));
@@ -24,17 +24,16 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.False(Main.IsWorldPaused);
 	}
 
-	/// <summary>Starts the program, preps the test level and shows its level-ready popup.</summary>
-	void ready_test_level(int resource_id, LevelType level_type) {
+	/// <summary>Starts the program, preps the level made from that layout and shows its level-ready popup.</summary>
+	void ready_level(int layout) {
 		start_game();
-		LevelDefinition definition = new LevelDefinition();
-		typeof(LevelDefinition).GetField("m_resource_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(definition, new ResourceID(resource_id));
-		typeof(LevelDefinition).GetField("m_level_type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(definition, level_type);
-		definition.setup(1000, -1);
-		LevelManager.Instance.prep_level(definition);
+		LevelManager.Instance.prep_level(LevelManager.Instance.LevelDefinitions.Find(x => x.ResourceID.ID == layout));
 		PopupManager.Instance.get<PopupLevelReady>().show();
 		run(1f);
 	}
+
+	// The shipped layouts the tests play (ResourceRecords).
+	const int MUSHROOM_MIX = 2110, MUSHROOM_BOSS = 2111, DESERT_TURRET = 2112, MEADOW_WALL = 2108;
 
 	/// <summary>Runs until the condition holds, the player tapping away what the level shows meanwhile.</summary>
 	static bool play_until(Func<bool> condition, float seconds) {
@@ -64,7 +63,7 @@ public class WorldObjectJobTests : GameStartTest {
 
 	[Fact]
 	public void objects_answer_hits_barrels_chain_switches_unlock_chests_drop_loot_foggers_fog_spawners_spawn() {
-		play_test_level(900300);
+		play_level(MUSHROOM_MIX);
 		var murders = new List<DamageEventData>();
 		Action<DamageEventData> on_murder = x => murders.Add(x);
 		WorldObjectBase.on_world_object_murder_complete_event += on_murder;
@@ -109,18 +108,18 @@ public class WorldObjectJobTests : GameStartTest {
 		// A hit on the spawner puts a minion beside it, with the AI of its kind running.
 		WorldObjectBase spawner = object_named("Spawner");
 		hit(spawner, FROM_BELOW);
-		List<WorldObjectBase> minions = WorldObjectManager.Instance.get_world_objects(x => x.WorldObjectType == WorldObjectType.Enemy && x.Footprint == Footprint._1x1);
+		List<WorldObjectBase> minions = WorldObjectManager.Instance.get_world_objects(x => x.WorldObjectType == WorldObjectType.Enemy && x.Vitality == Vitality.One);
 		Assert.Single(minions);
 		Assert.True(Mathf.Abs(minions[0].RootCell.Column - spawner.RootCell.Column) <= 1 && Mathf.Abs(minions[0].RootCell.Row - spawner.RootCell.Row) <= 1);
 		Assert.Equal(AIStateType.Idle, minions[0].GetComponentInChildren<AIStateMachine>().CurrentAIStateType);
 
-		// A hit enemy shows its health a while: two of its three pips.
-		WorldObjectBase shooter = object_named("Shooter");
-		Transform health = shooter.transform.Find("Health");
+		// A hit enemy shows its health a while: one of its two pips.
+		WorldObjectBase minion = object_named("Minion");
+		Transform health = minion.transform.Find("Health");
 		Assert.False(health.gameObject.activeSelf);
-		hit(shooter, FROM_BELOW);
+		hit(minion, FROM_BELOW);
 		Assert.True(health.gameObject.activeSelf);
-		Assert.Equal(new[] { true, true, false }, Array.ConvertAll(new[] { "Pip0", "Pip1", "Pip2" }, x => health.Find("Three/" + x).gameObject.activeSelf));
+		Assert.Equal(new[] { true, false }, Array.ConvertAll(new[] { "Pip0", "Pip1" }, x => health.Find("Two/" + x).gameObject.activeSelf));
 		Assert.True(play_until(() => !health.gameObject.activeSelf, 3f));
 		WorldObjectBase.on_world_object_murder_complete_event -= on_murder;
 	}
@@ -132,7 +131,7 @@ public class WorldObjectJobTests : GameStartTest {
 
 	[Fact]
 	public void a_turret_shoots_only_while_a_ball_is_in_play_and_its_shot_stuns_the_paddle() {
-		play_test_level(900301);
+		play_level(DESERT_TURRET);
 		var shots = new List<ProjectileBase>();
 		Action<ProjectileBase> on_spawned = x => shots.Add(x);
 		ProjectileManager.on_projectile_spawned_event += on_spawned;
@@ -162,7 +161,7 @@ public class WorldObjectJobTests : GameStartTest {
 
 	[Fact]
 	public void the_slime_boss_spits_slime_throws_out_minions_and_splits_into_halves_that_die_together() {
-		play_test_level(900302, LevelType.DestroyBoss);
+		play_level(MUSHROOM_BOSS);
 		WorldObjectBase boss = object_named("Boss");
 		int boss_column = boss.RootCell.Column;
 
@@ -202,7 +201,7 @@ public class WorldObjectJobTests : GameStartTest {
 
 	[Fact]
 	public void power_ups_picked_on_the_level_ready_popup_fire_before_the_level_or_at_the_launch() {
-		play_test_level(900303, LevelType.DestroyAll, () => {
+		play_level(MEADOW_WALL, () => {
 			foreach (PlayerResourceType type in POWER_UPS) { PlayerResourceManager.Instance.add_amount(type, 1, PlayerResourceSource.DebugMenu); }
 			// The player taps every power-up's slot.
 			foreach (WidgetPowerUp widget in active<PopupLevelReady>().GetComponentsInChildren<WidgetPowerUp>()) { tap(widget); }
@@ -253,7 +252,7 @@ public class WorldObjectJobTests : GameStartTest {
 
 	[Fact]
 	public void a_power_up_with_none_left_is_locked_before_its_level_and_bought_in_its_shop_after() {
-		ready_test_level(900303, LevelType.DestroyAll);
+		ready_level(MEADOW_WALL);
 		PowerUpBase level_balls = PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpLevelBalls);
 
 		// Before its level it cannot be picked: the slot tells where it unlocks.
