@@ -115,11 +115,12 @@ public class Ball : MonoBehaviour, IPoolResource
 	}
 
 	/// <summary>
-	/// Sends the ball along direction. Unless keep_speed is set it starts again from its minimum
-	/// speed without boost.
+	/// Sends the ball along direction, colliding from now on. Unless keep_speed is set it starts
+	/// again from its minimum speed without boost.
 	/// </summary>
 	public void launch(Vector2 direction, bool keep_speed)
 	{
+		m_collider.enabled = true;
 		m_direction = direction.normalized;
 
 		if (!keep_speed)

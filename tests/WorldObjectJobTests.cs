@@ -236,6 +236,12 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.True(Paddle.Instance.IsMagnetic);
 		Assert.True(PowerUpSlowField.Instance.IsActive);
 
+		// The extra balls bounce inside the field's walls, as the launched one does.
+		List<Ball> extra_balls = BallManager.Instance.debug_get_current_balls().FindAll(x => x != ball);
+		play_until(() => false, 3f);
+		float left = LevelManager.Instance.EdgeLeft.transform.position.x, right = LevelManager.Instance.EdgeRight.transform.position.x;
+		Assert.True(extra_balls.TrueForAll(x => !x.gameObject.activeSelf || (x.Position.x > left && x.Position.x < right && x.Position.y < LevelManager.Instance.EdgeTop.transform.position.y)));
+
 		// Magic missiles leave the paddle one after another and break what they hit; lightning
 		// strikes from the ball.
 		Assert.True(play_until(() => missiles.Count == 6, 5f));
