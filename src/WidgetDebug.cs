@@ -2071,6 +2071,11 @@ public class WidgetDebug : MonoBehaviour
 			return;
 		}
 
+		foreach (ObjectiveBase objective in MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel.Objectives)
+		{
+			objective.debug_complete();
+		}
+
 		close_popup_list();
 	}
 

@@ -175,7 +175,10 @@ public class StartJobTests : GameStartTest {
 			return BallManager.Instance.BallState == BallState.PendingLaunch && !PopupManager.Instance.is_any_active() && tutorial == null;
 		}, 10f));
 		launch_straight_up();
-		foreach (ObjectiveBase objective in levels.CurrentLevel.Objectives) { objective.debug_complete(); }
+		click("WidgetDebug.on_debug_click");
+		while (GameObject.Find("Level...") == null) { pick("...Go Back"); } // the menu opens where it was left
+		pick("Level...");
+		pick("Tiger Blood");
 		Assert.True(run_until(() => active<PopupLevelComplete>() != null, 30f));
 		click("PopupLevelComplete.on_next_click");
 		Assert.Equal(final_level + 1, levels.CurrentProgressionIndex);
