@@ -426,7 +426,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 			log_msg = "<color=olive>" + log_msg + "</color>";
 		}
 
-		GC.Collect();
+		UnityEngine.Debug.Log(log_msg);
 	}
 
 	private void on_popup_show_listener(PopupBase popup)

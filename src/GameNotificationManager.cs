@@ -92,8 +92,9 @@ public class GameNotificationManager : MonoBehaviourSingleton<GameNotificationMa
 					if (arr_cnt > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value)
 					{
 						// Overflow beyond the cap moves to the next day at the hour blackout ends,
-						// e.g. with a cap of 2, the third and later ones move.
-						for (int j = arr.Count - 1; j >= ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value; j--)
+						// e.g. with a cap of 2, the third and later ones move (the second and later
+						// when the opened one counts).
+						for (int j = arr.Count - 1; j >= 0 && arr_cnt > ABVariables.NOTIFICATIONS_MAX_PER_DAY.Value; j--, arr_cnt--)
 						{
 							DateTime new_date = arr[j].FireTime.AddDays(1);
 							int new_day = new_date.Day;

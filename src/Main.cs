@@ -342,7 +342,7 @@ public class Main : MonoBehaviourSingleton<Main> {
 
     void load_global_managers() {
 		PlayTimeSeconds = SaveSystem.get_float(PLAY_TIME_SECONDS_SAVE_KEY, 0);
-		m_login_date = SaveSystem.get_date(LOGOUT_SAVE_KEY);
+		if (!IsLoginDateSet) { m_login_date = SaveSystem.get_date(LOGOUT_SAVE_KEY); } // a network date already set is newer
 
 		PlayerResourceManager.Instance.load();
 		SoundManager.Instance.load();

@@ -431,13 +431,13 @@ public class SocialManager : MonoBehaviourSingleton<SocialManager>
             return;
         }
 
-        // Sized once to the number of level definitions. Later parses reuse it and only clear the
-        // inner lists.
+        // Sized once to the number of level definitions, plus one for friends who completed them
+        // all. Later parses reuse it and only clear the inner lists.
         if(m_friends_at_progression_index == null)
         {
             int num_levels = MonoBehaviourSingleton<LevelManager>.Instance.LevelDefinitions.Count;
-            m_friends_at_progression_index = new List<List<string>>(num_levels);
-            for(int i = 0; i < num_levels; ++i)
+            m_friends_at_progression_index = new List<List<string>>(num_levels + 1);
+            for(int i = 0; i <= num_levels; ++i)
             {
                 m_friends_at_progression_index.Add(null);
             }
@@ -551,9 +551,10 @@ public class SocialManager : MonoBehaviourSingleton<SocialManager>
     private void on_post_complete()
     {
         // Both handlers are removed whichever one fires, so each post's completion is handled
-        // once.
+        // once, and the world paused for the post runs again.
         GCFacebookManager.on_feed_post_failed_event -= on_post_to_feed_failed_listener;
         GCFacebookManager.on_feed_post_successful_event -= on_post_to_feed_successful_listener;
+        Main.unpause_world(this);
     }
 
     private void on_level_setup_complete_listener()

@@ -95,7 +95,7 @@ public static class SystemInfoHelper
         int[] os_subset = new int[subsets.Length];
         for (int i = 0; i < subsets.Length; i++)
         {
-            os_subset[i] = SystemInfoHelper.get_os_version_subset(i);
+            os_subset[i] = Mathf.Max(0, SystemInfoHelper.get_os_version_subset(i)); // a part the OS lacks reads as 0
         }
 
         for (int i = 0; i < subsets.Length; i++)

@@ -390,6 +390,15 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 	}
 
 	[Fact]
+	public void a_feed_post_pauses_the_world_until_it_completes() {
+		start_on_map();
+		SocialManager.Instance.post_to_feed("level_win", "Level won", "A level won.");
+		Assert.True(Main.IsWorldPaused);
+		run(0.5f);
+		Assert.False(Main.IsWorldPaused);
+	}
+
+	[Fact]
 	public void requests_stop_at_the_daily_limit_until_a_day_after_the_last() {
 		GCFacebookManager.Instance.make_login_succeed_for_test("100001", "Test Player");
 		start_on_map();

@@ -17,6 +17,7 @@ public abstract class GameStartTest : EngineTest {
 
 	protected static void new_process() {
 		typeof(LoadingSceneLogic).GetProperty("LoadingSceneShown").SetValue(null, false);
+		typeof(Main).GetProperty("IsLoginDateSet").SetValue(null, false);
 		typeof(WidgetMapScrollable).GetField("s_pending_celebration", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		Main.IsQuitting = false;
 		Main.IsSavingEnabled = false;

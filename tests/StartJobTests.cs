@@ -74,6 +74,17 @@ public class StartJobTests : GameStartTest {
 		Assert.Equal("35", text(active<HUDTop>(), "Global/CurrencyPremium/Label"));
 	}
 
+	[Fact]
+	public void a_game_state_loaded_after_the_network_date_keeps_that_date() {
+		SaveSystem.set_date("Main::LogOffTime", DateTime.UtcNow.AddDays(-1)); // the last session ended a day ago
+		SaveSystem.save_game_state("BoASave");
+		start_game();
+		Assert.True(Main.IsLoginDateSet);
+
+		SaveSystem.load_game_state("BoASave");
+		Assert.True(Math.Abs((Main.LastConfirmedDate - DateTime.UtcNow).TotalMinutes) < 5);
+	}
+
 	// Job 2 ------------------------------------------------------------------------------------------
 
 	/// <summary>The map page of the kingdom.</summary>

@@ -63,6 +63,21 @@ public class SupportJobTests : GameStartTest {
 		Assert.Null(GCPushNotifications.push_notification_reward_information);
 	}
 
+	[Fact]
+	public void a_notification_opened_today_counts_toward_todays_cap() {
+		string cap = ABVariables.NOTIFICATIONS_MAX_PER_DAY.Name;
+		ABTestManager.make_server_send_for_test(cap, 1);
+		try {
+			start_game();
+			UnityEngine.Object.FindObjectOfType<NotificationMessenger>().process_notification(null); // opened now
+			Assert.True(PlayerResourceManager.Instance.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.LevelFailed));
+			run(1f);
+			Engine.pause(true);
+			Assert.True(GameNotificationManager.Instance.get_notification(NotificationType.LivesFull).FireTime.Date > DateTime.Today);
+		}
+		finally { ABTestManager.make_server_send_for_test(cap, null); }
+	}
+
 	// Job 14 -----------------------------------------------------------------------------------------
 
 	/// <summary>The events GameMetrics holds until the analytics service starts.</summary>
@@ -307,6 +322,7 @@ public class SupportJobTests : GameStartTest {
 		Assert.Equal(-1, SystemInfoHelper.get_os_version_subset(sets.Length));
 		Assert.True(SystemInfoHelper.is_os_version_greater_or_equal_to_this_version(sets[0] + "." + sets[1]));
 		Assert.True(SystemInfoHelper.is_os_version_greater_or_equal_to_this_version(sets[0]));
+		Assert.True(SystemInfoHelper.is_os_version_greater_or_equal_to_this_version(version + ".0"));
 		Assert.False(SystemInfoHelper.is_os_version_greater_or_equal_to_this_version((int.Parse(sets[0]) + 1).ToString()));
 		Assert.False(SystemInfoHelper.is_os_version_greater_or_equal_to_this_version(string.Empty));
 	}
