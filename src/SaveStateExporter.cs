@@ -169,11 +169,18 @@ public static class SaveStateExporter
 
 			// If this is a debug build on Android, also write a copy of the save file to the sdcard.
 			// This is a double safety valve in case we mess up the production save data.
+			// The save is written by now, so a copy that cannot be written does not fail it.
 			if (Debug.isDebugBuild && Application.platform == RuntimePlatform.Android) {
-				using (FileStream stream = new FileStream("/sdcard/" + save_file_name + SAVE_FILE_EXTENSION, FileMode.Create))
+				try
 				{
-					stream.Write(header, 0, header.Length);
-					stream.Write(buffer, 0, buffer.Length);
+					using (FileStream stream = new FileStream("/sdcard/" + save_file_name + SAVE_FILE_EXTENSION, FileMode.Create))
+					{
+						stream.Write(header, 0, header.Length);
+						stream.Write(buffer, 0, buffer.Length);
+					}
+				}
+				catch (Exception)
+				{
 				}
 			}
 			return buffer;
@@ -477,10 +484,10 @@ public static class SaveStateExporter
 	// Serializes dictionaries to a sequential byte array.
 	static byte[] serialize_dictionary<T>(Dictionary<string, T> dictionary)
 	{
-		// Shortcut in the event of an error.
+		// A missing dictionary is saved as an empty one: its entry count header of zero.
 		if (null == dictionary)
 		{
-			return (new byte[0]);
+			return (new byte[4]);
 		}
 
 		byte[] buffer = null;
@@ -577,8 +584,8 @@ public static class SaveStateExporter
 		// The first four bytes of the save game are that of an integer of the dictionary element count.
 		int element_count = System.BitConverter.ToInt32(raw_save_data, save_data_byte_index);
 
-		// Do a bounds check here in the data.
-		if (element_count < 0 || element_count > (raw_save_data.Length / FILE_HEADER_SIZE))
+		// Do a bounds check here in the data: each element takes at least its value and its key's length.
+		if (element_count < 0 || element_count > (raw_save_data.Length / (get_size_of_type<T>() + 4)))
 			return;
 
 		// Shift the offset by four positions.
@@ -630,10 +637,10 @@ public static class SaveStateExporter
 	// Serializes dictionaries to a sequential byte array.
 	static byte[] serialize_string_dictionary(Dictionary<string, string> dictionary)
 	{
-		// Shortcut in the event of an error.
+		// A missing dictionary is saved as an empty one: its entry count header of zero.
 		if (null == dictionary)
 		{
-			return null;
+			return (new byte[4]);
 		}
 
 		byte[] buffer = null;
@@ -741,8 +748,8 @@ public static class SaveStateExporter
 		// The first four bytes of the save game are that of an integer of the dictionary element count.
 		int element_count = System.BitConverter.ToInt32(raw_save_data, save_data_byte_index);
 
-		// Sanity check here in the data.
-		if (element_count < 0 || element_count > (raw_save_data.Length / FILE_HEADER_SIZE))
+		// Sanity check here in the data: each element takes at least its value's length and its key's length.
+		if (element_count < 0 || element_count > (raw_save_data.Length / 8))
 			return;
 
 		// Shift the offset by four positions.

@@ -110,14 +110,15 @@ public class WorldObjectSaveDataCommon
 	public int Row		{ get { return m_row; } }
 
 	/// <summary>
-	/// Ignored unless the type and resource are valid. It updates only the cached ResourceID, not
-	/// m_resource_id, so the change is not written when serialized.
+	/// Ignored unless the type and resource are valid. It updates m_resource_id as well as the cached
+	/// ResourceID, so the change is written when serialized.
 	/// </summary>
 	public void change_world_object_type( ResourceID resource_id, WorldObjectType world_object_type, Vitality vitality )
 	{
 		if ( world_object_type == WorldObjectType.Invalid || resource_id == null || !resource_id.IsValid ) { return; }
 
 		m_resource_id_object		= new ResourceID( resource_id );
+		m_resource_id				= resource_id.ID;
 		m_world_object_type			= world_object_type;
 		m_vitality					= vitality;
 	}

@@ -3,8 +3,8 @@ using UnityEngine;
 
 
 /// <summary>
-/// Records an object's loot table and resource type; IsValid is set by both constructors, so a
-/// false value marks data that was never filled in.
+/// Records an object's loot table and resource type; IsValid is set by the constructor from a table
+/// entry and carried over by a copy, so a false value marks data that was never filled in.
 /// </summary>
 [Serializable]
 public class WorldObjectSaveDataLoot
@@ -28,7 +28,7 @@ public class WorldObjectSaveDataLoot
 	{
 		m_loot_table_variant	= save_data.LootTableVariant;
 		m_player_resource_type	= save_data.PlayerResourceType;
-		m_is_valid				= true;
+		m_is_valid				= save_data.IsValid;
 	}
 
 	public WorldObjectSaveDataLoot( LootTableEntryData loot_data )

@@ -71,7 +71,7 @@ public class WorldObjectSaveDataProjectile
 		m_projectile_speed			= new DynamicDifficultyFloat( save_data.ProjectileSpeed );
 		m_status_effect_duration	= new DynamicDifficultyFloat( save_data.StatusEffectDuration );
 
-		m_is_valid					= true;
+		m_is_valid					= save_data.IsValid;
 	}
 
 	public WorldObjectSaveDataProjectile( ProjectileLauncherData projectile_launcher_data )

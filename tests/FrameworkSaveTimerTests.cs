@@ -93,6 +93,36 @@ public class FrameworkSaveTimerTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
+	public void many_short_keys_and_missing_tables_save_and_load_back() {
+		// A hundred entries of under twelve bytes each: ints alone, then strings alone.
+		for (int i = 0; i < 100; i++) { SaveSystem.set_int("i" + i, i); }
+		SaveSystem.save_game_state(SAVE);
+		SaveSystem.load_game_state(SAVE);
+		Assert.Equal(99, SaveSystem.get_int("i99"));
+		SaveSystem.delete_matching_keys("i");
+		for (int i = 0; i < 100; i++) { SaveSystem.set_string("s" + i, ""); }
+		SaveSystem.save_game_state(SAVE);
+		SaveSystem.load_game_state(SAVE);
+		Assert.Equal("", SaveSystem.get_string("s99", null));
+		Assert.Equal(new List<bool> { true, true }, m_finished);
+
+		// A missing table is saved as an empty one, and the others load back in place.
+		var ints = new Dictionary<string, int> { { "Main::Session", 7 } };
+		var strings = new Dictionary<string, string> { { "Main::LastWebRedirectPlacementAlias", "map_button" } };
+		Assert.NotNull(SaveStateExporter.save_game_state_to_file(SAVE, null, null, strings));
+		Assert.NotNull(SaveStateExporter.save_game_state_to_file(SAVE + "2", ints, null, null));
+		Dictionary<string, int> read_ints = null;
+		Dictionary<string, float> read_floats = null;
+		Dictionary<string, string> read_strings = null;
+		Assert.True(SaveStateExporter.load_game_state_from_file(SAVE, ref read_ints, ref read_floats, ref read_strings));
+		Assert.Empty(read_ints);
+		Assert.Equal("map_button", read_strings["Main::LastWebRedirectPlacementAlias"]);
+		Assert.True(SaveStateExporter.load_game_state_from_file(SAVE + "2", ref read_ints, ref read_floats, ref read_strings));
+		Assert.Equal(7, read_ints["Main::Session"]);
+		Assert.Empty(read_strings);
+	}
+
+	[Fact]
 	public void a_date_timer_runs_out_and_survives_a_reload() {
 		TimerManager.init();
 		TimerManager.add_date_timer("PopupGemSale::DateUntilCanShow", DateTime.UtcNow.AddSeconds(0.5), true);

@@ -112,6 +112,7 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.Single(minions);
 		Assert.True(Mathf.Abs(minions[0].RootCell.Column - spawner.RootCell.Column) <= 1 && Mathf.Abs(minions[0].RootCell.Row - spawner.RootCell.Row) <= 1);
 		Assert.Equal(AIStateType.Idle, minions[0].GetComponentInChildren<AIStateMachine>().CurrentAIStateType);
+		Assert.Null(minions[0].LootTableEntryData); // its entry names no loot
 
 		// A hit enemy shows its health a while: one of its two pips.
 		WorldObjectBase minion = object_named("Minion");
