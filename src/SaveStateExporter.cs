@@ -169,18 +169,11 @@ public static class SaveStateExporter
 
 			// If this is a debug build on Android, also write a copy of the save file to the sdcard.
 			// This is a double safety valve in case we mess up the production save data.
-			// The save is written by now, so a copy that cannot be written does not fail it.
 			if (Debug.isDebugBuild && Application.platform == RuntimePlatform.Android) {
-				try
+				using (FileStream stream = new FileStream("/sdcard/" + save_file_name + SAVE_FILE_EXTENSION, FileMode.Create))
 				{
-					using (FileStream stream = new FileStream("/sdcard/" + save_file_name + SAVE_FILE_EXTENSION, FileMode.Create))
-					{
-						stream.Write(header, 0, header.Length);
-						stream.Write(buffer, 0, buffer.Length);
-					}
-				}
-				catch (Exception)
-				{
+					stream.Write(header, 0, header.Length);
+					stream.Write(buffer, 0, buffer.Length);
 				}
 			}
 			return buffer;
