@@ -67,9 +67,10 @@ public class PopupFacebookInbox : PopupFacebookScrollable
 			
 			PlayerResourceType player_resource_type = PlayerResourceType.Invalid;
 			
-			// An "Agreement" request is a friend's answer to our own request and is collected
-			// here; the others are friends asking us and get an agreement sent back.
-			if (widget_data.Request.RequestType.Contains("Agreement"))
+			// An "Agreement" request is a friend's answer to our own request, and a mystery gift is a
+			// friend's gift: both are collected here; the others are friends asking us and get an
+			// agreement sent back.
+			if (widget_data.Request.RequestType.Contains("Agreement") || widget_data.Request.RequestType.Contains("MysteryGift"))
 			{
 				var split = widget_data.Request.RequestType.Replace("Agreement", string.Empty);
 				

@@ -151,8 +151,8 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 		{
 			PopupBase popup = m_popup_stack.last();
 
-			// Stops at the first popup whose input is enabled; on_complete then never runs.
-			if (!popup.InputDisabled)
+			// Stops at the first popup whose input is disabled (busy); on_complete then never runs.
+			if (popup.InputDisabled)
 			{
 				yield break;
 			}

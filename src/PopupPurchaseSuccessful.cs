@@ -34,12 +34,13 @@ public class PopupPurchaseSuccessful : PopupBase
 	#region Public
 	/// <summary>
 	/// Sets the resource type and amount that on_show_start uses for the reward flyoffs; other IAP
-	/// types leave the type unchanged.
+	/// types have none (Invalid).
 	/// </summary>
 	public void show(ProductIAP product)
 	{
 		m_product_iap = product;
 		m_product_player_resource = null;
+		m_player_resource_type = PlayerResourceType.Invalid;
 
 		if (product is ProductIAPCurrencyPremium)
 		{
@@ -86,8 +87,8 @@ public class PopupPurchaseSuccessful : PopupBase
 
 		m_player_resource_type = product.Amount.PlayerResourceType;
 		m_amount = product.Amount.ChangeAmount;
-		// Gifts are read from m_product_iap, which was just set to null above.
-		Array.ForEach(m_product_iap.Gifts, x => m_amount += x.get_amount(m_player_resource_type));
+		// Gift amounts of the same resource are added so the flyoff shows the full reward.
+		Array.ForEach(m_product_player_resource.Gifts, x => m_amount += x.get_amount(m_player_resource_type));
 
 		m_widget_product_player_resource.populate(m_product_player_resource);
 

@@ -96,9 +96,10 @@ public class PopupWatchVideos : PopupBase
 		GameHelper.reset_locals(m_display_button.transform);
 		
 		// Only a multiplier above the base has anything to decay, so the countdown starts only
-		// then.
+		// then, in place of one already running.
 		if (m_current_multiplier > 1)
 		{
+			m_timer_object.StopAllCoroutines();
 			m_timer_object.StartCoroutine(time_out_coroutine());
 		}
 	}
@@ -262,7 +263,9 @@ public class PopupWatchVideos : PopupBase
 			yield return new WaitForFixedUpdate();
 		}
 		
+		// One step down, and the next step gets a full time-out.
 		m_current_multiplier = Mathf.Max(1, m_current_multiplier - 1);
+		m_remaining_multiplier_time = m_time_out;
 		NGUITools.SetActive(m_slider_timer, false);
 		refresh();
 	}

@@ -378,8 +378,7 @@ public class ScreenMap : ScreenScrollable
         }
 
         // make sure the others doesn't linger
-        _widget = System.Array.Find<WidgetMapScrollable>(m_widgets_map_scrollable, (x) => { return x.KingdomType != _kingdom_definition.KingdomType; });
-        _widget.refresh();
+        System.Array.ForEach<WidgetMapScrollable>(m_widgets_map_scrollable, (x) => { if (x.KingdomType != _kingdom_definition.KingdomType) x.refresh(); });
 
         // hopefully the pip becomes available
         if (_pip == null)

@@ -611,9 +611,9 @@ public static class StringDefinitions
     /// <returns></returns>
     public static string build_timer(TimeSpan span)
     {
-        // Whole days are folded into the hour field, so 1 day 2 h 3 m 4 s gives "26:03:04". At one
-        // hour or less, 95 seconds gives "1:35".
-        return span.TotalHours > 1d ? string.Format("{0:D1}:{1:D2}:{2:D2}",
+        // Whole days are folded into the hour field, so 1 day 2 h 3 m 4 s gives "26:03:04". Under
+        // one hour, 95 seconds gives "1:35".
+        return span.TotalHours >= 1d ? string.Format("{0:D1}:{1:D2}:{2:D2}",
                                                    span.Days * 24 + span.Hours,
                                                    span.Minutes,
                                                    span.Seconds)

@@ -23,6 +23,14 @@ public class ToastCurrencyPremium : ToastBase
         PopupBase.on_popup_dismiss_event += on_popup_dismiss_listener;
     }
 
+    private void OnDestroy()
+    {
+        IAPHelper.on_purchase_initiated_event -= on_purchase_initiated_listener;
+        LootBase.on_loot_acquired_event -= on_loot_acquired_listener;
+        PopupBase.on_popup_show_event -= on_popup_show_listener;
+        PopupBase.on_popup_dismiss_event -= on_popup_dismiss_listener;
+    }
+
     protected override void on_show_tweens_finished()
     {
         base.on_show_tweens_finished();

@@ -253,4 +253,15 @@ public class ToastLevelBalls : ToastBase
         Main.on_world_unpause_event += on_world_unpause_listener;
         PlayerResource.on_level_balls_changed_event += on_player_resource_level_balls_changed_listener;
     }
+
+    private void OnDestroy()
+    {
+        BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
+        BallTrajectory.on_ball_trajectory_toggled_event -= on_ball_trajectory_toggled_listener;
+        LevelCelebrationExplosion.on_level_celebration_explosion_start_event -= on_level_celebration_explosion_start_listener;
+        LevelManager.on_level_quiting_event -= on_level_quitting_listener;
+        Main.on_world_pause_event -= on_world_pause_listener;
+        Main.on_world_unpause_event -= on_world_unpause_listener;
+        PlayerResource.on_level_balls_changed_event -= on_player_resource_level_balls_changed_listener;
+    }
 }

@@ -37,4 +37,9 @@ public class ToastLevelCelebration : ToastBase
             show();
         }
     }
+
+    private void OnDestroy()
+    {
+        LevelCelebrationExplosion.on_level_celebration_explosion_start_event -= on_level_celebration_explosion_start_listener;
+    }
 }

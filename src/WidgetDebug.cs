@@ -109,8 +109,8 @@ public class WidgetDebug : MonoBehaviour
 		m_popup_list.value = "Debug";
 		m_background_info = m_label_info.GetComponentInChildren<UISprite>();
 		NGUITools.SetActive(m_label_info, false);
-		UIAnchor.Side primary_anchor_side = m_anchor_secondary.side;
-		// The saved side defaults to the secondary anchor's inspector side. Layout changes only
+		UIAnchor.Side primary_anchor_side = m_anchor_primary.side;
+		// The saved side defaults to the primary anchor's inspector side. Layout changes only
 		// when the saved value is BottomRight.
 		UIAnchor.Side anchor_side = SaveSystem.get_enum<UIAnchor.Side>(ANCHOR_SAVE_KEY, primary_anchor_side);
 
@@ -637,7 +637,7 @@ public class WidgetDebug : MonoBehaviour
 			on_power_up_timed_menu(power_up);
 		}, 1f);
 
-		if (power_up != null)
+		if (power_up.IsActive)
 		{
 			debug_menu.insert_into_menu(StringDefinitions.build_timer(power_up.TimeRemaining));
 
@@ -2461,6 +2461,12 @@ public class WidgetDebug : MonoBehaviour
 	{
 		m_info_functions.Clear();
 		NGUITools.SetActive(m_label_info, false);
+
+		// The FPS info is off again, so its counter goes with it.
+		if (m_fps_counter != null)
+		{
+			Destroy(m_fps_counter);
+		}
 	}
 
 	#endregion

@@ -102,12 +102,12 @@ public class WidgetEnemyHealth : MonoBehaviour
 	
 	/// <summary>
 	/// Alpha starts at the opposite end of target and moves toward it at 1/duration per second;
-	/// e.g. duration 0.5 fades out in about 0.5 s. A duration of zero or less gives a step of zero,
-	/// so the loop only ends if alpha already equals target.
+	/// e.g. duration 0.5 fades out in about 0.5 s. A duration of zero or less starts at target, so
+	/// the sprites take it at once.
 	/// </summary>
 	private System.Collections.IEnumerator fade_coroutine(float duration, float target)
 	{
-		float alpha = 1.0f - target;
+		float alpha = duration > 0f ? 1.0f - target : target;
 		float dt = duration > 0f ? (target == 0f ? -1f : +1f) / duration : 0f;
 		
 		do

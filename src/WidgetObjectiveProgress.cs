@@ -28,13 +28,13 @@ public class WidgetObjectiveProgress : MonoBehaviour
 
   private void on_objective_progress_change_listener(ObjectiveBase objective)
   {
-    // Both events write whichever objective fired into the label, whatever its index.
-    m_label_progress.text = StringDefinitions.build_progress(objective);
+    // Whichever objective fired, the label shows the first one's progress.
+    refresh();
   }
 
   private void on_objective_completed_listener(ObjectiveBase objective)
   {
-    m_label_progress.text = StringDefinitions.build_progress(objective);
+    refresh();
   }
 
   private void OnEnable()
@@ -49,5 +49,12 @@ public class WidgetObjectiveProgress : MonoBehaviour
     LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
     ObjectiveBase.on_objective_completed_event += on_objective_completed_listener;
     ObjectiveBase.on_objective_progress_change_event += on_objective_progress_change_listener;
+  }
+
+  private void OnDestroy()
+  {
+    LevelManager.on_level_setup_complete_event -= on_level_setup_complete_listener;
+    ObjectiveBase.on_objective_completed_event -= on_objective_completed_listener;
+    ObjectiveBase.on_objective_progress_change_event -= on_objective_progress_change_listener;
   }
 }

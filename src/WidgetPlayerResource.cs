@@ -180,6 +180,19 @@ public class WidgetPlayerResource : MonoBehaviour
     SaveSystem.on_load_game_state_finished_event += on_load_game_state_finished_listener;
     BoACloudSaveManager.on_load_complete_event += on_cloud_load_complete_listener;
   }
+
+  protected virtual void OnDestroy()
+  {
+    switch (m_resource_type)
+    {
+      case PlayerResourceType.CurrencyPremium: PlayerResource.on_currency_premium_changed_event -= on_player_resource_changed_listener; break;
+      case PlayerResourceType.LevelBalls:      PlayerResource.on_level_balls_changed_event -= on_player_resource_changed_listener; break;
+      case PlayerResourceType.LevelScore:      PlayerResource.on_level_score_changed_event -= on_player_resource_changed_listener; break;
+      case PlayerResourceType.Lives:           PlayerResource.on_lives_changed_event -= on_player_resource_changed_listener; break;
+    }
+    SaveSystem.on_load_game_state_finished_event -= on_load_game_state_finished_listener;
+    BoACloudSaveManager.on_load_complete_event -= on_cloud_load_complete_listener;
+  }
   #endregion
 
   #region private

@@ -206,6 +206,16 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.False(showing<ScreenMap>("ButtonsLeft/StarterPack"));
 	}
 
+	[Fact]
+	public void a_resource_bought_with_gems_shows_the_purchase_popup_with_its_amount_flying() {
+		start_on_map();
+		ProductStandardPlayerResource balls = ProductManager.Instance.get_product(PlayerResourceType.LevelBalls, ProductStandardPlayerResource.Variant.One);
+		PopupManager.Instance.get<PopupPurchaseSuccessful>().show(balls);
+
+		Assert.True(active<PopupPurchaseSuccessful>() != null);
+		Assert.True(active<PopupPurchaseSuccessful>().InputDisabled); // while the balls fly
+	}
+
 	// Job 9 ------------------------------------------------------------------------------------------
 
 	/// <summary>Collects the first daily gift, then makes the next one due (the debug menu's cheat).</summary>
@@ -413,6 +423,32 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.True(active<PopupFacebookLimitReached>() != null);
 		Assert.True(showing<PopupFacebookLimitReached>("MaxRequest"));
 		Assert.StartsWith("23:59:", text<PopupFacebookLimitReached>("Timer"));
+	}
+
+	[Fact]
+	public void a_friends_mystery_gift_is_collected_in_the_inbox_along_with_an_ask_for_a_life() {
+		GCFacebookManager.Instance.make_login_succeed_for_test("100001", "Test Player");
+		start_on_map();
+		click("HUDBottom.on_facebook_click");
+		run(1f);
+		dismiss_all();
+		GCFacebookFriend friend = (GCFacebookFriend)Activator.CreateInstance(typeof(GCFacebookFriend), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { "200001", "A Friend" }, null);
+		foreach (string type in new[] { "MysteryGift", "Lives" }) { // as Facebook delivers them
+			GCFacebookRequest request = new GCFacebookRequest();
+			typeof(GCFacebookRequest).GetProperty("RequestType").SetValue(request, type);
+			typeof(GCFacebookRequest).GetProperty("From").SetValue(request, friend);
+			GCFacebookManager.Instance.Requests.Add(request);
+		}
+		int[] before = Array.ConvertAll(resources.GetComponentsInChildren<PlayerResource>(), x => x.Amount);
+
+		tap<ScreenMap>("ButtonsRight/FacebookInbox");
+		tap<PopupFacebookInbox>("ButtonAccept");
+		run(3f);
+
+		Assert.Empty(GCFacebookManager.Instance.Requests);
+		PlayerResource[] after = resources.GetComponentsInChildren<PlayerResource>();
+		Assert.Single(Array.FindAll(after, x => x.Amount > before[Array.IndexOf(after, x)])); // the gift
+		Assert.True(active<PopupFacebookInbox>() == null);
 	}
 
 	[Fact]

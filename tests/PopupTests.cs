@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The popup stack of PopupManager: the top popup shows, the ones below wait tombstoned and come
-/// back as those above are dismissed; dismiss_all closes the popups that take no input.
+/// back as those above are dismissed; dismiss_all closes them down to one busy with its input off.
 /// </summary>
 public class PopupTests : EngineTest, IDisposable {
 	readonly List<PopupBase> m_shown = new List<PopupBase>();
@@ -81,29 +81,31 @@ public class PopupTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void dismiss_all_closes_popups_without_input_and_stops_at_one_with_input() {
+	public void dismiss_all_closes_the_open_popups_and_stops_at_one_whose_input_is_off() {
 		PopupManager manager = make_manager();
 		PopupNoInternet first = make_popup<PopupNoInternet>();
 		PopupPurchasesRestored second = make_popup<PopupPurchasesRestored>();
 		first.show();
 		second.show();
-		second.disable_input(manager);
 
 		bool completed = false;
 		manager.dismiss_all(() => { completed = true; });
 		Engine.run(0.5f);
 
-		Assert.False(second.IsShowing);
-		Assert.Same(first, manager.debug_get_top_popup());
-		Assert.True(first.IsShowing);
-		Assert.False(completed);
+		Assert.False(first.IsShowing || second.IsShowing);
+		Assert.Null(manager.debug_get_top_popup());
+		Assert.True(completed);
 
-		first.disable_input(manager);
+		// A popup busy with its input off is left open, with those below it.
+		first.show();
+		second.show();
+		second.disable_input(manager);
+		completed = false;
 		manager.dismiss_all(() => { completed = true; });
 		Engine.run(0.5f);
 
-		Assert.False(first.IsShowing);
-		Assert.Null(manager.debug_get_top_popup());
-		Assert.True(completed);
+		Assert.True(second.IsShowing);
+		Assert.Same(second, manager.debug_get_top_popup());
+		Assert.False(completed);
 	}
 }

@@ -307,6 +307,31 @@ public class StartJobTests : GameStartTest {
 		Assert.Null(active<ToastCurrencyPremium>());
 	}
 
+	[Fact]
+	public void the_hud_the_toasts_and_the_power_up_widgets_destroyed_leave_no_listener_on_the_games_events() {
+		start_game();
+		click("ScreenLogin.on_play_click");
+		run(2f);
+		click("WidgetMapPip.on_click"); // the level's ready popup, with its power-ups
+		run(1f);
+		foreach (Component view in new Component[] { active<HUDTop>(), UnityEngine.Object.FindObjectOfType<Toaster>(), active<PopupLevelReady>() }) {
+			UnityEngine.Object.Destroy(view.gameObject);
+		}
+		run(FRAME);
+
+		Type[] views = { typeof(WidgetPlayerResource), typeof(ToastCurrencyPremium), typeof(ToastLevelBalls), typeof(ToastLevelCelebration), typeof(WidgetPowerUp) };
+		var left = new System.Collections.Generic.List<string>();
+		foreach (Type type in typeof(Main).Assembly.GetTypes()) {
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (type.ContainsGenericParameters || !typeof(Delegate).IsAssignableFrom(field.FieldType) || field.GetValue(null) == null) { continue; }
+				foreach (Delegate listener in ((Delegate)field.GetValue(null)).GetInvocationList()) {
+					if (listener.Target is MonoBehaviour owner && owner == null && Array.IndexOf(views, owner.GetType()) >= 0) { left.Add(type.Name + "." + field.Name + ": " + owner.GetType().Name); }
+				}
+			}
+		}
+		Assert.Empty(left);
+	}
+
 	// Job 19 -----------------------------------------------------------------------------------------
 
 	[Fact]

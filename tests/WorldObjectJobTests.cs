@@ -121,6 +121,15 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.True(health.gameObject.activeSelf);
 		Assert.Equal(new[] { true, false }, Array.ConvertAll(new[] { "Pip0", "Pip1" }, x => health.Find("Two/" + x).gameObject.activeSelf));
 		Assert.True(play_until(() => !health.gameObject.activeSelf, 3f));
+
+		// A health widget set to fade in and out in no time shows and hides all the same.
+		WidgetEnemyHealth widget = health.GetComponent<WidgetEnemyHealth>();
+		foreach (string fade in new[] { "m_fade_in_duration", "m_fade_out_duration" }) {
+			typeof(WidgetEnemyHealth).GetField(fade, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(widget, 0f);
+		}
+		widget.refresh(Vitality.Two, 1);
+		Assert.True(health.gameObject.activeSelf);
+		Assert.True(play_until(() => !health.gameObject.activeSelf, 2f));
 		WorldObjectBase.on_world_object_murder_complete_event -= on_murder;
 	}
 
