@@ -25,6 +25,7 @@ public class DynamicDifficultyFloat
 
     public DynamicDifficultyFloat(DynamicDifficultyFloat other)
     {
+        m_display_name = other.m_display_name;
         m_assist_points = other.AssistPoints;
         m_value_easy = other.m_value_easy;
         m_value_hard = other.m_value_hard;
@@ -80,7 +81,7 @@ public class DynamicDifficultyFloat
 
     public override string ToString()
     {
-        return string.Format("[DDF: Name={0}, Owner={1}, AssistPoints={2}, Value={3}, Easy={4}, Hard={5}, IsOptimal={6}]", m_display_name, m_owner.ToString(), m_assist_points, m_value, m_value_easy, m_value_hard, IsOptimal);
+        return string.Format("[DDF: Name={0}, Owner={1}, AssistPoints={2}, Value={3}, Easy={4}, Hard={5}, IsOptimal={6}]", m_display_name, m_owner, m_assist_points, m_value, m_value_easy, m_value_hard, IsOptimal);
     }
 
     public void set_new_values(float value_easy, float value_hard)

@@ -430,8 +430,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
         return player_resource_assist_points.AssistPoints;
     }
     /// <summary>
-    /// Looks up by type only, so the first configured vitality of that type decides the value.
-    /// After Awake's sort, that is the highest-valued one.
+    /// Looks up the entry's own type and vitality; an unconfigured pair is worth 0.
     /// </summary>
     private int get_assist_points(DynamicWorldObjectTable.Entry entry)
     {
@@ -445,7 +444,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
             return 0;
         }
 
-        WorldObjectAssistPoints world_object_assist_points = m_world_object_assist_points.Find(x => x.WorldObjectType == entry.WorldObjectType);
+        WorldObjectAssistPoints world_object_assist_points = m_world_object_assist_points.Find(x => x.WorldObjectType == entry.WorldObjectType && x.Vitality == entry.Vitality);
         if (world_object_assist_points == null)
         {
             return 0;
@@ -552,7 +551,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
     private void improve_dynamic_float_entry(TuningTableEntry entry)
     {
         // The text is captured before improving so the log can show the before and after states.
-        string original_payload = entry.Payload.ToString();
+        string original_payload = Convert.ToString(entry.Payload);
         DynamicDifficultyFloat dynamic_float = entry.Payload as DynamicDifficultyFloat;
         if (dynamic_float == null)
         {
@@ -726,7 +725,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
     /// </summary>
     private bool is_optimal(WorldObjectBase world_object)
     {
-        WorldObjectAssistPoints assist_points = m_world_object_assist_points.Find(x => x.WorldObjectType == world_object.WorldObjectType);
+        WorldObjectAssistPoints assist_points = m_world_object_assist_points.Find(x => x.WorldObjectType == world_object.WorldObjectType && x.Vitality == world_object.Vitality);
         if (assist_points == null)
         {
             return true;
@@ -755,8 +754,9 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
         }
 
         // Candidates follow the descending order set in Awake, so the first is the most helpful
-        // option. If it is the same type as the current object, this counts as already at the top.
-        return candidatate_entries.first().WorldObjectType == world_object.WorldObjectType;
+        // option. If it has the current object's own type and vitality, this counts as already at
+        // the top.
+        return candidatate_entries.first().WorldObjectType == world_object.WorldObjectType && candidatate_entries.first().Vitality == world_object.Vitality;
     }
     /// <summary>
     /// Returns the upgrade cost, or int.MaxValue when no upgrade is possible.

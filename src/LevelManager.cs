@@ -275,6 +275,7 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
         // Only one pending level or lock exists at a time; the previous ones are destroyed before
         // the new ones are made.
         GameHelper.destroy_object(PendingLevel);
+        PendingLevel = null;
 
         GameHelper.destroy_object(LevelLock);
         LevelLock = null;

@@ -49,7 +49,6 @@ public class LootBase : MovingObjectBase, IPoolResource
         {
             // The trail is cleared so the pooled object does not streak from here to its next
             // spawn point; on_spawned restores the saved length.
-            m_trail_time = 0f;
             m_trail_renderer.time = 0f;
         }
 

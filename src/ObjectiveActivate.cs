@@ -10,6 +10,7 @@ public class ObjectiveActivate : ObjectiveWorldObject {
     ===========================================================================*/
 
 	public override void setup() {
+		base.setup();
 		// register the listeners
 		WorldObjectActive.on_world_object_activated_event += on_world_object_activated_listener;
 	}

@@ -81,6 +81,7 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
     private bool m_homing_tartget_reached;
     private bool m_should_die;
     private float m_invincibility_time;
+    private float m_trail_time;
 
     /// <summary>
     /// Filled by the physics callbacks and drained each Update, so several hits in one frame are
@@ -140,6 +141,7 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
         m_current_homing_interval     = 0.0f;
         m_homing_tartget_reached      = false;
         m_should_die                  = false;
+        m_invincibility_time          = 0.0f;
         HomingType                    = ProjectileHomingType.Invalid;
         SpawnSource                   = SpawnSource.Normal;
         Target                        = null;
@@ -162,6 +164,11 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
         m_proximity_distance_reached    = false;
         m_current_homing_interval       = 0.0f;
         m_homing_tartget_reached        = false;
+
+        if (m_trail_renderer != null)
+        {
+            m_trail_renderer.time = m_trail_time;
+        }
 
         if(m_effect_description != null)
         {
@@ -565,6 +572,8 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
         // they are fully outside.
         m_radius = m_collider_circle.radius;
         compute_out_of_bound_limits(m_radius);
+        // The prefab trail length is saved so murder can zero it and on_spawned can restore it.
+        m_trail_time = m_trail_renderer != null ? m_trail_renderer.time : 0.0f;
         ProjectileSubPart[] sub_parts = gameObject.GetComponentsInChildren<ProjectileSubPart>();
 
         foreach (ProjectileSubPart sub_part in sub_parts)

@@ -155,9 +155,10 @@ public class ProjectileManager: MonoBehaviourSingleton<ProjectileManager>
         target = get_projectile_target(origin_position, launcher_data);
         if (target != null)
         {
-          // Only the direction is kept, but a Cell, PlayerPositionAtLaunch or WorldObjectType
-          // lookup still moves a target object into the active list.
+          // Only the direction is kept, so a target object that a Cell or PlayerPositionAtLaunch
+          // lookup moved into the active list goes back to the unused list.
           spawn_payload.Direction = target.position - origin_position;
+          return_projectile_target(target);
         }
 
         break;
@@ -385,7 +386,10 @@ public class ProjectileManager: MonoBehaviourSingleton<ProjectileManager>
     }
 
     //clear the projectile's target if it is not used by other projectiles
-    return_projectile_target(projectile.Target);
+    if (!m_spawned_projectiles.Exists(delegate(ProjectileBase x) { return x != projectile && x.Target == projectile.Target; }))
+    {
+      return_projectile_target(projectile.Target);
+    }
 
     //clear the projectile & deactivate it afterwards
     projectile.reset();

@@ -78,8 +78,12 @@ public class ProjectileVolcanoBoulder : ProjectileBase
       float spawn_length = m_spawn_duration > 0 ? m_spawn_duration : m_animation_spawn.Duration;
       m_animation_spawn.play_animation(m_animation, spawn_length);
 
-      // With no spawn animation, start_orbit never runs and the boulder stays in Spawn.
       GameHelperBoA.wait_while_paused(this, start_orbit, spawn_length);
+    }
+    else
+    {
+      // With no spawn animation, the orbit starts at once.
+      start_orbit();
     }
 
     if (m_animation_orbiting != null)

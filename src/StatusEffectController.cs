@@ -377,9 +377,8 @@ public class StatusEffectController
 
 	private void reset_status_effect(StatusEffect status_effect)
 	{
-		// An open-ended effect at -1 is not counted as previously active, so no removed event
-		// fires for it.
-		var previously_active = status_effect.RemainingTime > 0f;
+		// An open-ended effect at -1 counts as previously active too, so its removed event fires.
+		var previously_active = status_effect.IsActive;
 
 		status_effect.Duration = 0f;
 		status_effect.RemainingTime = 0f;

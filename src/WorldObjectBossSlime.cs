@@ -152,8 +152,8 @@ public class WorldObjectBossSlime : WorldObjectBossSlimeBase
       return true;
     }
     
-    // CurrentHP is compared with the raw fraction, so minions stop only when HP reaches 0.
-    return CurrentHP > m_hp_split_up_threshold;//do I have enough lives?
+    // Minions stop once HP is down to the split share of the vitality, as the split check has it.
+    return CurrentHP > (int)Vitality * m_hp_split_up_threshold;//do I have enough lives?
   }
 
   /// <summary>

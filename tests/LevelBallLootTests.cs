@@ -263,8 +263,12 @@ public class LevelBallLootTests : EngineTest {
 		loot_object.transform.position = new Vector3(0f, -1f, 0f);
 		loot_object.AddComponent<Rigidbody2D>().isKinematic = true;
 		loot_object.AddComponent<CircleCollider2D>().isTrigger = true;
+		TrailRenderer trail = loot_object.AddComponent<TrailRenderer>();
 		LootBase loot = loot_object.AddComponent<LootBase>();
-		loot.on_spawned(new LootTable.Entry(new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 2), 1), null, SpawnSource.Normal);
+		var entry = new LootTable.Entry(new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 2), 1);
+		loot.on_spawned(entry, null, SpawnSource.Normal);
+		// The loot manager holds it as loot it dropped, so it pools it once picked up.
+		set(MonoBehaviourSingleton<LootManager>.Instance, "m_spawned_loot", new List<LootBase> { loot });
 
 		int gems = player_resources.get_amount(PlayerResourceType.CurrencyPremium);
 		var acquired = new List<LootEventData>();
@@ -283,6 +287,13 @@ public class LevelBallLootTests : EngineTest {
 			Assert.Equal(PlayerResourceType.CurrencyPremium, acquired[0].PlayerResources[0].PlayerResourceType);
 			Assert.Equal(gems + 2, player_resources.get_amount(PlayerResourceType.CurrencyPremium));
 			Assert.Equal(100, player_resources.get_amount(PlayerResourceType.LevelScore));
+
+			// Its trail was cleared when it was picked up; spawned again from the pool, it has it back.
+			Assert.True(MonoBehaviourSingleton<ResourceManager>.Instance.resource_exists_in_pool(loot));
+			Assert.Equal(0f, trail.time);
+			loot.gameObject.SetActive(true);
+			loot.on_spawned(entry, null, SpawnSource.Normal);
+			Assert.Equal(5f, trail.time);
 		}
 		finally {
 			LootBase.on_loot_acquired_event -= on_acquired;

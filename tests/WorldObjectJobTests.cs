@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Retro;
 using UnityEngine;
 using Xunit;
@@ -33,7 +34,7 @@ public class WorldObjectJobTests : GameStartTest {
 	}
 
 	// The shipped layouts the tests play (ResourceRecords).
-	const int MUSHROOM_MIX = 2110, MUSHROOM_BOSS = 2111, DESERT_TURRET = 2112, MEADOW_WALL = 2108;
+	const int MUSHROOM_MIX = 2110, MUSHROOM_BOSS = 2111, DESERT_TURRET = 2112, MEADOW_WALL = 2108, MEADOW_TARGETS = 2103;
 
 	/// <summary>Runs until the condition holds, the player tapping away what the level shows meanwhile.</summary>
 	static bool play_until(Func<bool> condition, float seconds) {
@@ -58,6 +59,11 @@ public class WorldObjectJobTests : GameStartTest {
 	}
 
 	static readonly Vector2 FROM_BELOW = Vector2.down;
+
+	/// <summary>Sets a serialized field as the level's data would.</summary>
+	static void set(object target, string field, object value) {
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
 
 	// Job 4 ------------------------------------------------------------------------------------------
 
@@ -150,6 +156,21 @@ public class WorldObjectJobTests : GameStartTest {
 		// The stun wears off after the launcher's second.
 		Assert.True(play_until(() => paddle_status(2600) == null, 2f));
 		ProjectileManager.on_projectile_spawned_event -= on_spawned;
+
+		// Aimed at where the paddle is: a direct shot keeps only the direction, and two homing shots
+		// share one target point until the last of them is gone.
+		ProjectileLauncherData launcher = object_named("Turret").GetComponent<ProjectileLauncherData>();
+		set(launcher, "m_direction", ProjectileDirection.Direct);
+		set(launcher, "m_projectile_target_type", ProjectileTargetType.PlayerPositionAtLaunch);
+		ProjectileManager.Instance.spawn_projectiles(launcher, launcher.transform.position);
+		Assert.Null(GameObject.Find("ProjectileTarget(Clone)"));
+		set(launcher, "m_direction", ProjectileDirection.Homing);
+		set(launcher, "m_num_projectiles", 2);
+		List<ProjectileBase> homing = ProjectileManager.Instance.spawn_projectiles(launcher, launcher.transform.position);
+		ProjectileManager.Instance.destroy(homing[0]);
+		Assert.True(homing[1].Target.gameObject.activeSelf);
+		ProjectileManager.Instance.destroy(homing[1]);
+		Assert.Null(GameObject.Find("ProjectileTarget(Clone)"));
 	}
 
 	/// <summary>The pips the HUD's boss bar shows.</summary>
@@ -348,5 +369,22 @@ public class WorldObjectJobTests : GameStartTest {
 		click("PopupLevelComplete.on_next_click");
 		play_from_map(1);
 		Assert.True(difficulty.CurrentLevelAssistPoints > first_help);
+	}
+
+	[Fact]
+	public void dynamic_difficulty_upgrades_an_object_valued_below_the_best_of_its_kind() {
+		play_level(MEADOW_TARGETS, () => {
+			// The player is at this level (its fifteen dynamic bricks of vitality One), and a brick of
+			// vitality Two is valued above every other object.
+			SaveSystem.set_int(LevelManager.CURRENT_PROGRESSION_INDEX_SAVE_KEY, LevelManager.Instance.PendingLevelDefinition.Index);
+			List<DynamicDifficultyManager.WorldObjectAssistPoints> points = DynamicDifficultyManager.Instance.WorldObjectsAssistPoints;
+			set(points.Find(x => x.WorldObjectType == WorldObjectType.Explosive), "m_assist_points", 1);
+			set(points.Find(x => x.Vitality == Vitality.Two), "m_assist_points", 4);
+			points.Reverse();
+			UnityEngine.Random.InitState(1);
+		});
+
+		// The assist points raised some of them to it, beside the level's own three.
+		Assert.True(WorldObjectManager.Instance.get_world_objects(x => x.Vitality == Vitality.Two).Count > 3);
 	}
 }
