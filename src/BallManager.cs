@@ -342,6 +342,8 @@ public class BallManager : MonoBehaviourSingleton<BallManager>
             remove_ball(ball);
         }
 
+        // A respawn delay still running would bring a ball back after the clear.
+        CoroutineManager.Instance.stop_coroutine(this, "launch_delay");
         m_ready_for_launch = false;
         set_state(BallState.Idle);
     }

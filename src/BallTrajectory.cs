@@ -119,9 +119,9 @@ public class BallTrajectory : MonoBehaviour
             m_pips = GameHelper.get_components_in_direct_children<BallTrajectoryPip>(transform, false);
             for (int i = 0; i < m_pips.Length; i++)
             {
-                // Pips are spread evenly over one loop of the path; this needs at least two pips
-                // or the divisor is zero.
-                m_pips[i].init(m_duration * i / (m_pips.Length - 1));
+                // Pips are spread evenly over one loop of the path, the last one a step short of
+                // the loop's end, which is its start again.
+                m_pips[i].init(m_duration * i / m_pips.Length);
             }
         }
 
@@ -159,8 +159,8 @@ public class BallTrajectory : MonoBehaviour
             return;
         }
 
-        // XOR flips the effect bit, so toggling on and then off again clears it.
-        m_preview_power_up_effects ^= power_up_ball.Effect;
+        // Queued sets the effect bit and dequeued clears it, whatever the preview had.
+        m_preview_power_up_effects = active ? (m_preview_power_up_effects | power_up_ball.Effect) : (m_preview_power_up_effects & ~power_up_ball.Effect);
     }
     
     void OnEnable()
@@ -177,6 +177,12 @@ public class BallTrajectory : MonoBehaviour
         {
             on_ball_trajectory_toggled_event(false);
         }
+    }
+
+    void OnDestroy()
+    {
+        BallManager.on_ball_state_changed_event -= new System.Action<BallState>(on_ball_state_changed_listener);
+        PowerUpManager.on_power_up_toggled_event -= new System.Action<PowerUpBase, bool>(on_power_up_toggled_listener);
     }
 
     void Awake()

@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Runs coroutines on behalf of other scripts on its own object (kept across scene loads), so they go
 /// on while the owner is inactive. A coroutine is known by its owner and a name: starting one again
-/// under the same name replaces the one running, and it ends when its owner is destroyed.
+/// under the same name replaces the one running, stopping it by that name ends it, and it ends when its
+/// owner is destroyed.
 /// </summary>
 public class CoroutineManager : MonoBehaviourSingleton<CoroutineManager> {
 	private readonly Dictionary<(MonoBehaviour owner, string name), IEnumerator> m_running = new Dictionary<(MonoBehaviour, string), IEnumerator>();
@@ -21,6 +22,11 @@ public class CoroutineManager : MonoBehaviourSingleton<CoroutineManager> {
 		});
 		m_running[id] = wrapper;
 		StartCoroutine(wrapper);
+	}
+
+	public void stop_coroutine(MonoBehaviour owner, string name) {
+		var id = (owner, name);
+		if (m_running.TryGetValue(id, out IEnumerator running)) { StopCoroutine(running); m_running.Remove(id); }
 	}
 
 	private static IEnumerator run(MonoBehaviour owner, IEnumerator routine, Action on_finished) {

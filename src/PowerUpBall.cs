@@ -46,6 +46,14 @@ public abstract class PowerUpBall : PowerUpBase
 	}
 
 	public abstract EffectType Effect { get; }
+
+	/// <summary>
+	/// A ball power-up needs a launch ball to be applied to.
+	/// </summary>
+	protected override bool CanActivate
+	{
+		get { return MonoBehaviourSingleton< BallManager >.Instance.LaunchBall != null; }
+	}
 	#endregion
 
 	#region Protected Methods

@@ -32,6 +32,10 @@ public abstract class PowerUpBase : MonoBehaviour, IComparable<PowerUpBase>
     public bool IsUnlocked { get { return RequiredProgressionIndex <= MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex; } }
     public int ActivationPriority { get { return m_activation_priority; } }
     public ResourceID WidgetID { get { return m_widget_id; } }
+    /// <summary>
+    /// False while the power-up has nothing to act on; activate then spends and raises nothing.
+    /// </summary>
+    protected virtual bool CanActivate { get { return true; } }
 
     public virtual void deactivate()
     {
@@ -40,12 +44,12 @@ public abstract class PowerUpBase : MonoBehaviour, IComparable<PowerUpBase>
     }
 
     /// <summary>
-    /// Spends one unit of this power-up first; if the inventory removal fails, nothing is raised
-    /// and nothing activates.
+    /// Spends one unit of this power-up first; if it cannot act now or the inventory removal fails,
+    /// nothing is raised and nothing activates.
     /// </summary>
     public void activate()
     {
-        if (!MonoBehaviourSingleton<PlayerResourceManager>.Instance.remove_amount(PlayerResourceType, 1, PlayerResourceSource.PowerUpActivation))
+        if (!CanActivate || !MonoBehaviourSingleton<PlayerResourceManager>.Instance.remove_amount(PlayerResourceType, 1, PlayerResourceSource.PowerUpActivation))
             return;
 
         // notify we're beginning the process of activating the power up

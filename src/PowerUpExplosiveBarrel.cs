@@ -115,6 +115,11 @@ public class PowerUpExplosiveBarrel : PowerUpBase
         StopAllCoroutines();
     }
 
+    private void OnDestroy()
+    {
+        LevelManager.on_level_quit_event -= on_level_quit_event;
+    }
+
     private void Awake()
     {
         LevelManager.on_level_quit_event += on_level_quit_event;

@@ -92,6 +92,11 @@ public class PowerUpMagicMissile : PowerUpBase
             deactivate();
     }
 
+    private void OnDestroy()
+    {
+        BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
+    }
+
     private void Awake()
     {
         BallManager.on_ball_state_changed_event += on_ball_state_changed_listener;

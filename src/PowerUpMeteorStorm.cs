@@ -149,6 +149,12 @@ public class PowerUpMeteorStorm : PowerUpBase {
 		m_weighted_cells.Clear();
 	}
 
+	private void OnDestroy() {
+		LevelBase.on_all_objectives_complete_event -= on_all_objectives_complete_listener;
+		LevelManager.on_level_setup_complete_event -= on_level_setup_complete_listener;
+		LevelManager.on_level_quit_event -= on_level_quit_event;
+	}
+
 	private void Awake() {
 		LevelBase.on_all_objectives_complete_event	+= on_all_objectives_complete_listener;
 		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;

@@ -109,7 +109,7 @@ public class PowerUpSlowField : PowerUpTimed
 
       // Starts the reverse animation so that it finishes as the timer runs out; for example, with
       // 8s left and a 2s clip, reversing begins at 2s remaining.
-      while(TimeRemaining - m_animation_state.length > 0.0f || Main.IsWorldPaused)
+      while(TimeRemaining - (m_animation_state != null ? m_animation_state.length : 0f) > 0.0f || Main.IsWorldPaused)
       {
         yield return new WaitForFixedUpdate();
       }
@@ -135,10 +135,17 @@ public class PowerUpSlowField : PowerUpTimed
         }
     }
 
+    private void OnDestroy()
+    {
+        BallManager.on_ball_state_changed_event -= on_ball_state_changed_event;
+    }
+
     private void Awake()
     { 
         Instance            = this;
         m_collider          = GetComponent<BoxCollider2D>();
+        // Subscribed with or without an animation; OnDestroy unsubscribes.
+        BallManager.on_ball_state_changed_event += on_ball_state_changed_event;
         // Passing true includes inactive children, so an animation under a disabled effect object
         // is still found.
         Animation[] anims   = GetComponentsInChildren<Animation>(true);
@@ -152,7 +159,5 @@ public class PowerUpSlowField : PowerUpTimed
         // The state is looked up through the default clip's name; the reverse playback uses this
         // state's time and speed.
         m_animation_state   = m_animation[m_animation.clip.name];
-        // Subscribed only when an animation exists, and never unsubscribed here.
-        BallManager.on_ball_state_changed_event += on_ball_state_changed_event;
     }
 }

@@ -171,6 +171,15 @@ public class LevelBallLootTests : EngineTest {
 			Assert.Null(ball_manager.LaunchBall);
 			Assert.False(second.gameObject.activeSelf);
 			Assert.True(MonoBehaviourSingleton<ResourceManager>.Instance.resource_exists_in_pool(second));
+
+			// Quitting while the respawn delay runs: no ball comes back on the paddle after it.
+			set(MonoBehaviourSingleton<LevelManager>.Instance, "CurrentLevel", new GameObject("Level").AddComponent<LevelBase>());
+			player_resources.set_amount(PlayerResourceType.LevelBalls, 2, PlayerResourceSource.LevelSetup);
+			ball_manager.debug_launch_ball(new Vector2(0.6f, 1f));
+			step_until(() => ball_manager.BallState == BallState.PendingLaunch, 10f);
+			MonoBehaviourSingleton<LevelManager>.Instance.quit_level(LevelQuitSource.Button);
+			step_until(() => ball_manager.LaunchBall != null, 2f);
+			Assert.Null(ball_manager.LaunchBall);
 		}
 		finally {
 			BallManager.on_ball_state_changed_event -= on_state;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Retro;
 using UnityEngine;
 using Xunit;
@@ -203,6 +204,9 @@ public class WorldObjectJobTests : GameStartTest {
 	public void power_ups_picked_on_the_level_ready_popup_fire_before_the_level_or_at_the_launch() {
 		play_level(MEADOW_WALL, () => {
 			foreach (PlayerResourceType type in POWER_UPS) { PlayerResourceManager.Instance.add_amount(type, 1, PlayerResourceSource.DebugMenu); }
+			// With no ball on the paddle yet, a ball power-up used is not spent.
+			PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpFireball).activate();
+			Assert.Equal(1, PlayerResourceManager.Instance.get_amount(PlayerResourceType.PowerUpFireball));
 			// The player taps every power-up's slot.
 			foreach (WidgetPowerUp widget in active<PopupLevelReady>().GetComponentsInChildren<WidgetPowerUp>()) { tap(widget); }
 			Assert.Equal(POWER_UPS.Length, Array.FindAll(POWER_UPS, x => PowerUpManager.Instance.is_queued(PowerUpManager.Instance.get_power_up(x))).Length);
@@ -224,7 +228,12 @@ public class WorldObjectJobTests : GameStartTest {
 		Action<DamageEventData> on_damage = x => { if (x.DamageType == DamageType.Projectile) { missile_hits.Add(x); } };
 		WorldObjectBase.on_world_object_damage_event += on_damage;
 		Ball ball = BallManager.Instance.LaunchBall;
-		BallManager.Instance.debug_launch_ball(new Vector2(0.2f, 1f));
+		// The aim's preview takes the tint of the fireball and the lightning ball queued; the ball goes where it points.
+		Vector2 aim = (Vector2)Paddle.Instance.LaunchTransformCenter.position + new Vector2(1f, 5f);
+		touch(aim, true);
+		run(4 * FRAME);
+		Assert.All(active<BallTrajectory>().GetComponentsInChildren<SpriteRenderer>(), x => Assert.Equal(new Color(1f, 0.8f, 0.6f), new Color(x.color.r, x.color.g, x.color.b)));
+		touch(aim, false);
 		play_until(() => false, 0.5f);
 
 		// At the launch: the ball burns and crackles (fireball and lightning: three damage), two more
@@ -249,6 +258,37 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.True(play_until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<VisualEffectBase>(), x => x.ResourceID == 2581), 3f));
 		ProjectileManager.on_projectile_spawned_event -= on_spawned;
 		WorldObjectBase.on_world_object_damage_event -= on_damage;
+	}
+
+	[Fact]
+	public void a_slow_field_without_an_opening_animation_opens_and_closes_with_the_lost_ball() {
+		// A slow field like the shipped one, made without its opening animation.
+		play_level(MEADOW_WALL);
+		PowerUpSlowField shipped = PowerUpSlowField.Instance;
+		UnityEngine.Object.DestroyImmediate(shipped.transform.Find("Opening").gameObject);
+		PowerUpSlowField field = UnityEngine.Object.Instantiate(shipped);
+		launch_straight_up();
+		PlayerResourceManager.Instance.add_amount(PlayerResourceType.PowerUpSlowField, 1, PlayerResourceSource.DebugMenu);
+		Assert.DoesNotContain("Exception", log_of(() => { field.activate(); play_until(() => false, 1f); }));
+		Assert.True(field.IsActive);
+
+		// The ball falls past the paddle: the field closes.
+		BallManager.Instance.LaunchBall.transform.position = LevelManager.Instance.FailZone.transform.position + Vector3.down;
+		Assert.True(play_until(() => BallManager.Instance.BallState == BallState.PendingLaunch, 1f));
+		Assert.False(field.IsActive);
+	}
+
+	[Fact]
+	public void destroyed_power_ups_leave_the_level_events() {
+		start_game();
+		UnityEngine.Object.Destroy(PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpExplosiveBarrel).gameObject);
+		UnityEngine.Object.Destroy(PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpMeteorStorm).gameObject);
+		run(FRAME);
+		foreach (string type_and_event in new[] { "LevelManager.on_level_quit_event", "LevelManager.on_level_setup_complete_event", "LevelBase.on_all_objectives_complete_event" }) {
+			string[] names = type_and_event.Split('.');
+			Delegate listeners = (Delegate)typeof(Main).Assembly.GetType(names[0]).GetField(names[1], BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.DoesNotContain(listeners.GetInvocationList(), x => x.Target is PowerUpBase power_up && power_up == null);
+		}
 	}
 
 	static WidgetPowerUp power_up_slot(PlayerResourceType type) {
