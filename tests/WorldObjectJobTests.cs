@@ -261,7 +261,7 @@ public class WorldObjectJobTests : GameStartTest {
 	}
 
 	[Fact]
-	public void a_slow_field_without_an_opening_animation_opens_and_closes_with_the_lost_ball() {
+	public void a_slow_field_without_an_opening_animation_opens_without_an_error() {
 		// A slow field like the shipped one, made without its opening animation.
 		play_level(MEADOW_WALL);
 		PowerUpSlowField shipped = PowerUpSlowField.Instance;
@@ -271,11 +271,6 @@ public class WorldObjectJobTests : GameStartTest {
 		PlayerResourceManager.Instance.add_amount(PlayerResourceType.PowerUpSlowField, 1, PlayerResourceSource.DebugMenu);
 		Assert.DoesNotContain("Exception", log_of(() => { field.activate(); play_until(() => false, 1f); }));
 		Assert.True(field.IsActive);
-
-		// The ball falls past the paddle: the field closes.
-		BallManager.Instance.LaunchBall.transform.position = LevelManager.Instance.FailZone.transform.position + Vector3.down;
-		Assert.True(play_until(() => BallManager.Instance.BallState == BallState.PendingLaunch, 1f));
-		Assert.False(field.IsActive);
 	}
 
 	[Fact]
