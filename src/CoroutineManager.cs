@@ -13,9 +13,9 @@ public class CoroutineManager : MonoBehaviourSingleton<CoroutineManager> {
 	private readonly Dictionary<(MonoBehaviour owner, string name), IEnumerator> m_running = new Dictionary<(MonoBehaviour, string), IEnumerator>();
 
 	public void start_coroutine(MonoBehaviour owner, string name, IEnumerator routine) {
-		var id = (owner, name);
-		if (m_running.TryGetValue(id, out IEnumerator previous)) { StopCoroutine(previous); }
+		stop_coroutine(owner, name);
 
+		var id = (owner, name);
 		IEnumerator wrapper = null;
 		wrapper = run(owner, routine, () => {
 			if (m_running.TryGetValue(id, out IEnumerator current) && current == wrapper) { m_running.Remove(id); }

@@ -9,17 +9,6 @@ using Xunit;
 public class LevelBallLootTests : EngineTest {
 	const int BALL_RESOURCE_ID = 900050;
 
-	/// <summary>Sets a serialized field (or an auto property's private setter) as a prefab would.</summary>
-	static void set(object target, string name, object value) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null) { field.SetValue(target, value); return; }
-			PropertyInfo property = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (property != null) { property.SetValue(target, value); return; }
-		}
-		throw new ArgumentException(name);
-	}
-
 	static Transform point(Transform parent, string name, Vector3 position) {
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);

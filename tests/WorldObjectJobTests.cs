@@ -60,11 +60,6 @@ public class WorldObjectJobTests : GameStartTest {
 
 	static readonly Vector2 FROM_BELOW = Vector2.down;
 
-	/// <summary>Sets a serialized field as the level's data would.</summary>
-	static void set(object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	// Job 4 ------------------------------------------------------------------------------------------
 
 	[Fact]
@@ -132,7 +127,7 @@ public class WorldObjectJobTests : GameStartTest {
 		// A health widget set to fade in and out in no time shows and hides all the same.
 		WidgetEnemyHealth widget = health.GetComponent<WidgetEnemyHealth>();
 		foreach (string fade in new[] { "m_fade_in_duration", "m_fade_out_duration" }) {
-			typeof(WidgetEnemyHealth).GetField(fade, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(widget, 0f);
+			set(widget, fade, 0f);
 		}
 		widget.refresh(Vitality.Two, 1);
 		Assert.True(health.gameObject.activeSelf);
