@@ -228,6 +228,8 @@ public class WorldObjectJobTests : GameStartTest {
 	[Fact]
 	public void power_ups_picked_on_the_level_ready_popup_fire_before_the_level_or_at_the_launch() {
 		play_level(MEADOW_WALL, () => {
+			// The meteors, the barrels' cells and the bounces after them are drawn the same on every run.
+			UnityEngine.Random.InitState(1);
 			foreach (PlayerResourceType type in POWER_UPS) { PlayerResourceManager.Instance.add_amount(type, 1, PlayerResourceSource.DebugMenu); }
 			// With no ball on the paddle yet, a ball power-up used is not spent.
 			PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpFireball).activate();
