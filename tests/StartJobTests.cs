@@ -330,17 +330,7 @@ public class StartJobTests : GameStartTest {
 		}
 		run(FRAME);
 
-		Type[] views = { typeof(WidgetPlayerResource), typeof(ToastCurrencyPremium), typeof(ToastLevelBalls), typeof(ToastLevelCelebration), typeof(WidgetPowerUp) };
-		var left = new System.Collections.Generic.List<string>();
-		foreach (Type type in typeof(Main).Assembly.GetTypes()) {
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-				if (type.ContainsGenericParameters || !typeof(Delegate).IsAssignableFrom(field.FieldType) || field.GetValue(null) == null) { continue; }
-				foreach (Delegate listener in ((Delegate)field.GetValue(null)).GetInvocationList()) {
-					if (listener.Target is MonoBehaviour owner && owner == null && Array.IndexOf(views, owner.GetType()) >= 0) { left.Add(type.Name + "." + field.Name + ": " + owner.GetType().Name); }
-				}
-			}
-		}
-		Assert.Empty(left);
+		Assert.Empty(listeners_of_destroyed(typeof(WidgetPlayerResource), typeof(ToastCurrencyPremium), typeof(ToastLevelBalls), typeof(ToastLevelCelebration), typeof(WidgetPowerUp)));
 	}
 
 	// Job 19 -----------------------------------------------------------------------------------------

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Retro;
 using UnityEngine;
 using Xunit;
@@ -306,11 +305,7 @@ public class WorldObjectJobTests : GameStartTest {
 		UnityEngine.Object.Destroy(PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpExplosiveBarrel).gameObject);
 		UnityEngine.Object.Destroy(PowerUpManager.Instance.get_power_up(PlayerResourceType.PowerUpMeteorStorm).gameObject);
 		run(FRAME);
-		foreach (string type_and_event in new[] { "LevelManager.on_level_quit_event", "LevelManager.on_level_setup_complete_event", "LevelBase.on_all_objectives_complete_event" }) {
-			string[] names = type_and_event.Split('.');
-			Delegate listeners = (Delegate)typeof(Main).Assembly.GetType(names[0]).GetField(names[1], BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			Assert.DoesNotContain(listeners.GetInvocationList(), x => x.Target is PowerUpBase power_up && power_up == null);
-		}
+		Assert.Empty(listeners_of_destroyed(typeof(PowerUpExplosiveBarrel), typeof(PowerUpMeteorStorm)));
 	}
 
 	static WidgetPowerUp power_up_slot(PlayerResourceType type) {
