@@ -12,7 +12,7 @@ public static class GameObjectExtensions {
 		T existing = Object.FindObjectOfType<T>();
 		if (existing != null) { return existing; }
 
-		GameObject copy = (GameObject)Object.Instantiate(prefab);
+		GameObject copy = Object.Instantiate(prefab);
 		copy.name = prefab.name;
 		return copy.GetComponent<T>();
 	}
