@@ -36,11 +36,7 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager> {
 			instance = make(resource_id, parent);
 			if (instance == null) { return null; }
 		}
-		if (reset_locals) {
-			instance.transform.localPosition = Vector3.zero;
-			instance.transform.localRotation = Quaternion.identity;
-			instance.transform.localScale = Vector3.one;
-		}
+		if (reset_locals) { GameHelper.reset_locals(instance.transform); }
 		return instance;
 	}
 
