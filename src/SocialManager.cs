@@ -234,7 +234,7 @@ public class SocialManager : MonoBehaviourSingleton<SocialManager>
             double minutesDelta = (NetworkTime.LastConfirmedDate - modifiedDate).TotalMinutes;
 
             // 1440 minutes is 24 hours, counted separately for each friend and each request type.
-            if (minutesDelta >= 1440)
+            if (minutesDelta >= Main.MINUTES_IN_DAY)
             {
                 result.Add(GCFacebookManager.Instance.Friends[i]);
             }
@@ -335,7 +335,7 @@ public class SocialManager : MonoBehaviourSingleton<SocialManager>
             // Clearing before adding restarts the 24 hour window from this send instead of keeping
             // an older deadline.
             CoreTech.TimerManager.clear_timer(FACEBOOK_INVITE_DATE_TIMER_KEY);
-            CoreTech.TimerManager.add_network_timer(FACEBOOK_INVITE_DATE_TIMER_KEY, System.TimeSpan.FromMinutes(1440));
+            CoreTech.TimerManager.add_network_timer(FACEBOOK_INVITE_DATE_TIMER_KEY, System.TimeSpan.FromMinutes(Main.MINUTES_IN_DAY));
             NumInviteSent += friend_ids.Count;
         }
     }
@@ -348,7 +348,7 @@ public class SocialManager : MonoBehaviourSingleton<SocialManager>
     private void on_app_request_completed_listener(List<string> friend_ids, string app_request_type)
     {
         CoreTech.TimerManager.clear_timer(FACEBOOK_REQUEST_DATE_TIMER_KEY);
-        CoreTech.TimerManager.add_network_timer(FACEBOOK_REQUEST_DATE_TIMER_KEY, System.TimeSpan.FromMinutes(1440));        
+        CoreTech.TimerManager.add_network_timer(FACEBOOK_REQUEST_DATE_TIMER_KEY, System.TimeSpan.FromMinutes(Main.MINUTES_IN_DAY));        
         // Adds one per recipient, so a single request to 5 friends uses 5 of the day's allowance.
         NumRequestSent += friend_ids.Count;
 
