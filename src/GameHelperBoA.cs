@@ -8,10 +8,6 @@ using UnityEngine;
 /// searches, screen positions and the daily check-in date.
 /// </summary>
 public static class GameHelperBoA {
-	static bool is_world_paused() {
-		return Main.IsWorldPaused;
-	}
-
 	/// <summary>
 	/// Calls the action once the delay has run on the owner's clock, counting only time in which the
 	/// world is not paused; a call that comes due while the world is paused waits for the unpause.
@@ -25,8 +21,8 @@ public static class GameHelperBoA {
 		float remaining = delay;
 		do {
 			yield return null;
-			if (!is_world_paused()) { remaining -= scaled_time ? Time.deltaTime : Time.unscaledDeltaTime; }
-		} while (remaining > 0f || is_world_paused());
+			if (!Main.IsWorldPaused) { remaining -= scaled_time ? Time.deltaTime : Time.unscaledDeltaTime; }
+		} while (remaining > 0f || Main.IsWorldPaused);
 		action();
 	}
 
