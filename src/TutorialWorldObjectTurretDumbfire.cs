@@ -13,18 +13,9 @@ public class TutorialWorldObjectTurretDumbfire : TutorialBase
 
 	private static void on_level_setup_complete_listener()
 	{
-		if (level_has(x => x is WorldObjectTurret && !is_homing((WorldObjectTurret)x)))
+		if (level_has(x => x is WorldObjectTurret && !TutorialWorldObjectTurretHoming.is_homing((WorldObjectTurret)x)))
 		{
 			show<TutorialWorldObjectTurretDumbfire>();
 		}
-	}
-
-	/// <summary>
-	/// A homing turret aims at the player (where the paddle is, or was at launch).
-	/// </summary>
-	private static bool is_homing(WorldObjectTurret turret)
-	{
-		ProjectileTargetType target_type = turret.ProjectileLauncherData.ProjectileTargetType;
-		return target_type == ProjectileTargetType.Player || target_type == ProjectileTargetType.PlayerPositionAtLaunch;
 	}
 }

@@ -22,7 +22,7 @@ public class TutorialWorldObjectTurretHoming : TutorialBase
 	/// <summary>
 	/// A homing turret aims at the player (where the paddle is, or was at launch).
 	/// </summary>
-	private static bool is_homing(WorldObjectTurret turret)
+	public static bool is_homing(WorldObjectTurret turret)
 	{
 		ProjectileTargetType target_type = turret.ProjectileLauncherData.ProjectileTargetType;
 		return target_type == ProjectileTargetType.Player || target_type == ProjectileTargetType.PlayerPositionAtLaunch;
