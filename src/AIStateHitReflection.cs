@@ -14,7 +14,7 @@ public class AIStateHitReflection : AIStateBase
 	/// </summary>
 	public float reflect_and_boost(ref Vector2 direction, Ball ball)
 	{
-		Vector2 away = (Vector2)(ball.Position - Owner.Center);
+		Vector2 away = ball.Position - Owner.Center;
 
 		if (away.sqrMagnitude > 0f)
 		{
