@@ -91,8 +91,8 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		Vector3 screen_point = new Vector3(screen_position.x, screen_position.y, 0f);
 		origin.position = ui_camera != null ? ui_camera.ScreenToWorldPoint(screen_point) : screen_point;
 
-		FlyoffBase prefab_flyoff = get_flyoff<T>();
-		PlayerResourceType resource_type = prefab_flyoff != null ? prefab_flyoff.PlayerResourceType : PlayerResourceType.Invalid;
+		FlyoffBase flyoff = get_flyoff<T>();
+		PlayerResourceType resource_type = flyoff != null ? flyoff.PlayerResourceType : PlayerResourceType.Invalid;
 		float duration = send<T, T>(resource_type, amount, delay, origin, null);
 
 		Destroy(origin.gameObject, duration + 0.1f);
