@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The economy and social jobs from the program's own start: player resources (7), the store and
-/// its sales (8), ads (9), social (10) and the daily gift (11); with the rules of AdManager and
-/// SocialManager those jobs rest on.
+/// The economy and social jobs from the program's own start: player resources, the store and
+/// its sales, ads, social and the daily gift; with the rules of AdManager and SocialManager those
+/// jobs rest on.
 /// </summary>
 public class EconomySocialJobTests : GameStartTest, IDisposable {
 	/// <summary>The service stand-ins live as long as the process: what a test's own calls made available ends with it.</summary>
@@ -78,7 +78,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		return view != null && view.transform.Find(path).gameObject.activeInHierarchy;
 	}
 
-	// Job 7 ------------------------------------------------------------------------------------------
+	// Player resources -------------------------------------------------------------------------------
 
 	[Fact]
 	public void lives_spent_while_away_refill_on_the_timer_and_the_lives_max_offer_doubles_the_cap() {
@@ -136,7 +136,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.Equal(level.StartingBalls.ToString(), text<HUDTop>("InLevel/LevelBalls/Label"));
 	}
 
-	// Job 8 ------------------------------------------------------------------------------------------
+	// The store and its sales ------------------------------------------------------------------------
 
 	[Fact]
 	public void the_gem_shop_lists_the_packs_and_a_purchase_the_store_does_not_pay_grants_nothing() {
@@ -216,7 +216,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.True(active<PopupPurchaseSuccessful>().InputDisabled); // while the balls fly
 	}
 
-	// Job 9 ------------------------------------------------------------------------------------------
+	// Ads --------------------------------------------------------------------------------------------
 
 	/// <summary>Collects the first daily gift, then makes the next one due (the debug menu's cheat).</summary>
 	void collect_first_daily_gift_and_ready_the_next() {
@@ -337,7 +337,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.Equal("Idle", ads.LastPlacementName);
 	}
 
-	// Job 10 -----------------------------------------------------------------------------------------
+	// Social -----------------------------------------------------------------------------------------
 
 	[Fact]
 	public void a_facebook_login_that_fails_tells_the_player_and_pays_nothing() {
@@ -478,7 +478,7 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		Assert.Contains("GooglePlayGamesLeaderboardsAdapter: leaderboards shown", log);
 	}
 
-	// Job 11 -----------------------------------------------------------------------------------------
+	// The daily gift ---------------------------------------------------------------------------------
 
 	[Fact]
 	public void the_first_daily_gift_pays_its_reward_and_the_next_is_a_day_away() {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Playing a level (job 3) and the map's unlock level (job 2), from the program's own start: a level
+/// Playing a level and the map's unlock level, from the program's own start: a level
 /// picked on the map, a ball aimed and let go with the pointer, the level won (progression, score
 /// and stars kept, the life given back) or lost (the life spent), and the roadblock that waits on
 /// its timer while payment answers unpaid.

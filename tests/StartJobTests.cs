@@ -6,8 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The start and what it shows, from the program's own start: the loading screen and the main scene
-/// with the saved game (job 1), the world map's kingdoms, levels and locks (job 2), the settings, quit
-/// and confirmation popups (job 15), the screens, HUD and toasts (job 16) and the debug menu (job 19).
+/// with the saved game, the world map's kingdoms, levels and locks, the settings, quit and
+/// confirmation popups, the screens, HUD and toasts and the debug menu.
 /// </summary>
 public class StartJobTests : GameStartTest {
 	static Transform child(Component parent, string path) {
@@ -33,7 +33,7 @@ public class StartJobTests : GameStartTest {
 		return log.ToString();
 	}
 
-	// Job 1 ------------------------------------------------------------------------------------------
+	// The start and the saved game -------------------------------------------------------------------
 
 	[Fact]
 	public void start_shows_the_loading_hint_then_the_main_scene_with_a_new_game() {
@@ -85,7 +85,7 @@ public class StartJobTests : GameStartTest {
 		Assert.True(Math.Abs((Main.LastConfirmedDate - DateTime.UtcNow).TotalMinutes) < 5);
 	}
 
-	// Job 2 ------------------------------------------------------------------------------------------
+	// The world map ----------------------------------------------------------------------------------
 
 	/// <summary>The map page of the kingdom.</summary>
 	static WidgetMap page(KingdomType kingdom) {
@@ -209,7 +209,7 @@ public class StartJobTests : GameStartTest {
 		Assert.Null(active<PopupStoryProgression>());
 	}
 
-	// Job 15 -----------------------------------------------------------------------------------------
+	// Settings, rate us, quit and confirmation -------------------------------------------------------
 
 	[Fact]
 	public void settings_then_quit_game_from_clicks() {
@@ -276,7 +276,7 @@ public class StartJobTests : GameStartTest {
 		PopupRateUs.Pending = false; // as a new run of the program starts
 	}
 
-	// Job 16 -----------------------------------------------------------------------------------------
+	// Screens, HUD and toasts ------------------------------------------------------------------------
 
 	[Fact]
 	public void screens_stack_the_hud_counts_and_a_toast_comes_and_goes() {
@@ -333,7 +333,7 @@ public class StartJobTests : GameStartTest {
 		Assert.Empty(listeners_of_destroyed(typeof(WidgetPlayerResource), typeof(ToastCurrencyPremium), typeof(ToastLevelBalls), typeof(ToastLevelCelebration), typeof(WidgetPowerUp)));
 	}
 
-	// Job 19 -----------------------------------------------------------------------------------------
+	// The debug menu ---------------------------------------------------------------------------------
 
 	[Fact]
 	public void debug_menu_opens_and_its_gem_cheat_adds_gems() {

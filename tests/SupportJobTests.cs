@@ -6,11 +6,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The support jobs from the program's own start: notifications and push rewards (12), achievements
-/// (13), metrics (14), tutorials (17), the level editor's save data (18) and the visual helpers (20).
+/// The support jobs from the program's own start: notifications and push rewards, achievements,
+/// metrics, tutorials, the level editor's save data and the visual helpers.
 /// </summary>
 public class SupportJobTests : GameStartTest {
-	// Job 12 -----------------------------------------------------------------------------------------
+	// Notifications and push rewards -----------------------------------------------------------------
 
 	/// <summary>The fire time the manager gives a time: out of the blackout hours (22:00 to 09:00).</summary>
 	static DateTime out_of_blackout(DateTime time) {
@@ -78,7 +78,7 @@ public class SupportJobTests : GameStartTest {
 		finally { ABTestManager.make_server_send_for_test(cap, null); }
 	}
 
-	// Job 14 -----------------------------------------------------------------------------------------
+	// Metrics ----------------------------------------------------------------------------------------
 
 	/// <summary>The events GameMetrics holds until the analytics service starts.</summary>
 	static System.Collections.ICollection queued_metrics_events {
@@ -118,7 +118,7 @@ public class SupportJobTests : GameStartTest {
 		click("PopupLevelObjective.dismiss");
 	}
 
-	// Job 13 -----------------------------------------------------------------------------------------
+	// Achievements -----------------------------------------------------------------------------------
 
 	[Fact]
 	public void power_ups_used_in_play_raise_the_achievement_until_it_unlocks() {
@@ -158,7 +158,7 @@ public class SupportJobTests : GameStartTest {
 		Assert.DoesNotContain("Achievement unlocked: Mage's Apprentice", log);
 	}
 
-	// Job 17 -----------------------------------------------------------------------------------------
+	// Tutorials --------------------------------------------------------------------------------------
 
 	/// <summary>The lessons that come up, one at a time and over no popup, each tapped away, until the ball waits on the paddle.</summary>
 	static System.Collections.Generic.List<string> tap_away_lessons() {
@@ -197,7 +197,7 @@ public class SupportJobTests : GameStartTest {
 		Assert.Empty(tap_away_lessons());
 	}
 
-	// Job 18 -----------------------------------------------------------------------------------------
+	// The level editor -------------------------------------------------------------------------------
 
 	[Fact]
 	public void the_level_editor_places_an_object_whose_saved_data_reads_back_into_the_level() {
@@ -262,7 +262,7 @@ public class SupportJobTests : GameStartTest {
 		Assert.False(editor.is_placement_valid(LevelCells.get_cell(new IntVector2(8, 8))));
 	}
 
-	// Job 20 -----------------------------------------------------------------------------------------
+	// Visual helpers ---------------------------------------------------------------------------------
 
 	/// <summary>The engine's call once the camera has drawn its frame.</summary>
 	static void post_render(PostEffectBlur blur) {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world objects (4), power-ups (5) and dynamic difficulty (6), from the program's own start:
+/// The world objects, power-ups and dynamic difficulty, from the program's own start:
 /// a level is picked and played the way the level-ready popup plays it.
 /// </summary>
 public class WorldObjectJobTests : GameStartTest {
@@ -59,7 +59,7 @@ public class WorldObjectJobTests : GameStartTest {
 
 	static readonly Vector2 FROM_BELOW = Vector2.down;
 
-	// Job 4 ------------------------------------------------------------------------------------------
+	// World objects ----------------------------------------------------------------------------------
 
 	[Fact]
 	public void objects_answer_hits_barrels_chain_switches_unlock_chests_drop_loot_foggers_fog_spawners_spawn() {
@@ -217,7 +217,7 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.Empty(WorldObjectManager.Instance.get_bosses());
 	}
 
-	// Job 5 ------------------------------------------------------------------------------------------
+	// Power-ups --------------------------------------------------------------------------------------
 
 	static readonly PlayerResourceType[] POWER_UPS = {
 		PlayerResourceType.PowerUpExplosiveBarrel, PlayerResourceType.PowerUpFireball, PlayerResourceType.PowerUpMultiBall,
@@ -353,7 +353,7 @@ public class WorldObjectJobTests : GameStartTest {
 		Assert.True(power_up_slot(PlayerResourceType.PowerUpLevelBalls).transform.Find("CheckMark").gameObject.activeSelf);
 	}
 
-	// Job 6 ------------------------------------------------------------------------------------------
+	// Dynamic difficulty -----------------------------------------------------------------------------
 
 	/// <summary>Taps the level's pip on the map, plays it from its ready popup and sends its first ball straight up.</summary>
 	static void play_from_map(int index) {
