@@ -15,9 +15,9 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 	void IDisposable.Dispose() {
 		Dispose();
 		GCFacebookManager.Instance.logout();
-		typeof(GCFacebookManager).GetField("m_test_account", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GCFacebookManager.Instance, null);
+		set(GCFacebookManager.Instance, "m_test_account", null);
 		GCGooglePlayGamesManager.Instance.logout();
-		typeof(GCGooglePlayGamesManager).GetField("m_login_available", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GCGooglePlayGamesManager.Instance, false);
+		set(GCGooglePlayGamesManager.Instance, "m_login_available", false);
 	}
 
 	/// <summary>
@@ -444,8 +444,8 @@ public class EconomySocialJobTests : GameStartTest, IDisposable {
 		GCFacebookFriend friend = (GCFacebookFriend)Activator.CreateInstance(typeof(GCFacebookFriend), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { "200001", "A Friend" }, null);
 		foreach (string type in new[] { "MysteryGift", "Lives" }) { // as Facebook delivers them
 			GCFacebookRequest request = new GCFacebookRequest();
-			typeof(GCFacebookRequest).GetProperty("RequestType").SetValue(request, type);
-			typeof(GCFacebookRequest).GetProperty("From").SetValue(request, friend);
+			set(request, "RequestType", type);
+			set(request, "From", friend);
 			GCFacebookManager.Instance.Requests.Add(request);
 		}
 		int[] before = Array.ConvertAll(resources.GetComponentsInChildren<PlayerResource>(), x => x.Amount);

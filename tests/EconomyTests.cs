@@ -1,21 +1,11 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Retro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Store, sale, achievement and notification rules, through the game's own classes.</summary>
 public class EconomyTests : EngineTest {
-	/// <summary>Sets a serialized field as the engine's serializer would from a prefab.</summary>
-	static void set_field(object target, string field_name, object value) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo field = t.GetField(field_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (field != null) { field.SetValue(target, value); return; }
-		}
-		throw new ArgumentException(field_name);
-	}
-
 	[Fact]
 	public void an_achievement_unlocks_once_when_its_progress_reaches_the_goal() {
 		StringWriter log = new StringWriter();
@@ -39,21 +29,6 @@ public class EconomyTests : EngineTest {
 		string[] lines = log.ToString().Split('\n');
 		Assert.Single(lines, x => x.Trim() == "Achievement unlocked: Economy Tier");
 		Assert.DoesNotContain(lines, x => x.Contains("Economy Done"));
-	}
-
-	/// <summary>A PlayerResourceManager holding the resources, uncapped, set up and loaded as Main does.</summary>
-	static PlayerResourceManager make_player_resources(params PlayerResourceType[] types) {
-		GameObject root = new GameObject("PlayerResourceManager");
-		PlayerResourceManager manager = root.AddComponent<PlayerResourceManager>();
-		foreach (PlayerResourceType type in types) {
-			PlayerResource resource = new GameObject(type.ToString()).AddComponent<PlayerResource>();
-			resource.transform.SetParent(root.transform, false);
-			set_field(resource, "m_player_resource_type", type);
-			set_field(resource, "m_save_key_id", type.ToString());
-		}
-		manager.setup();
-		manager.load();
-		return manager;
 	}
 
 	static ProductManager make_products() {
@@ -143,13 +118,13 @@ public class EconomyTests : EngineTest {
 		GameNotificationBase secondary = new GameObject("Secondary").AddComponent<GameNotificationPlayerLapsingSecondary>();
 		foreach (GameNotificationBase notification in new[] { primary, secondary }) {
 			notification.transform.SetParent(root.transform, false);
-			set_field(notification, "m_days", 1.0);
+			set(notification, "m_days", 1.0);
 		}
 		NotificationMessenger messenger = root.AddComponent<NotificationMessenger>();
-		set_field(messenger, "m_notification_type", primary.NotificationType);
+		set(messenger, "m_notification_type", primary.NotificationType);
 		GameNotificationManager manager = root.AddComponent<GameNotificationManager>();
-		set_field(manager, "m_blackout_period_start_hour", 22);
-		set_field(manager, "m_blackout_period_end_hour", 9);
+		set(manager, "m_blackout_period_start_hour", 22);
+		set(manager, "m_blackout_period_end_hour", 9);
 
 		DateTime earliest = DateTime.Now.AddDays(1);
 		DateTime fire_time = messenger.FireTime;

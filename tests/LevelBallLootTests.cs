@@ -20,19 +20,6 @@ public class LevelBallLootTests : EngineTest {
 		return point(parent, name, position).gameObject.AddComponent<T>();
 	}
 
-	static PlayerResourceManager make_player_resources(params PlayerResourceType[] types) {
-		GameObject root = new GameObject("PlayerResourceManager");
-		PlayerResourceManager manager = root.AddComponent<PlayerResourceManager>();
-		foreach (PlayerResourceType type in types) {
-			PlayerResource resource = child<PlayerResource>(root.transform, type.ToString(), Vector3.zero);
-			set(resource, "m_player_resource_type", type);
-			set(resource, "m_save_key_id", type.ToString());
-		}
-		manager.setup();
-		manager.load();
-		return manager;
-	}
-
 	/// <summary>
 	/// A field 8 wide: walls left, right and top, the fail zone below y = -5 and a paddle at y = -4;
 	/// level is the current level.

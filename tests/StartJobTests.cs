@@ -23,16 +23,6 @@ public class StartJobTests : GameStartTest {
 	/// <summary>The debug menu's list entry with that text, pressed.</summary>
 	static void pick(string entry) { tap("DropDownList/" + entry); }
 
-	/// <summary>What the game writes to the log while the action runs.</summary>
-	static string log_of(Action action) {
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	// The start and the saved game -------------------------------------------------------------------
 
 	[Fact]

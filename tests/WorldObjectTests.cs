@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +10,7 @@ public class WorldObjectTests : EngineTest {
 		go.transform.position = position;
 		go.AddComponent<BoxCollider2D>();
 		var brick = go.AddComponent<T>();
-		typeof(WorldObjectBase).GetField("m_vitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(brick, vitality);
+		set(brick, "m_vitality", vitality);
 		return brick;
 	}
 
