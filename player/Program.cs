@@ -32,7 +32,7 @@ public static class Program {
 		if (words.Length == 0) { return; }
 		string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
 		switch (words[0]) {
-			case "wait": wait(float.Parse(argument, CultureInfo.InvariantCulture)); break;
+			case "wait": Engine.run(float.Parse(argument, CultureInfo.InvariantCulture), FRAME); break;
 			case "click": click(argument); break;
 			case "press": press(argument); break;
 			case "release": Input.mouse_buttons[0] = false; Engine.step(FRAME); break;
@@ -41,10 +41,6 @@ public static class Program {
 			case "quit": Application.Quit(); break;
 			default: Console.WriteLine("unknown command: " + words[0]); break;
 		}
-	}
-
-	static void wait(float seconds) {
-		for (float t = 0; t < seconds; t += FRAME) { Engine.step(FRAME); }
 	}
 
 	// What a tapped button bound to the method does: call it on the active object of that type.
