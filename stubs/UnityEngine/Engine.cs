@@ -100,7 +100,7 @@ namespace UnityEngine {
 
 		internal static void awaken(GameObject go) {
 			go.m_awake = true;
-			foreach (Transform child in go.transform) { child.gameObject.m_awake = true; mark(child); }
+			mark(go.transform);
 			if (go.activeInHierarchy) { enable_tree(go); }
 		}
 

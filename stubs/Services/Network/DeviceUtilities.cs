@@ -1,4 +1,4 @@
-// Stand-in for the device utilities plugin (advertising id, vendor id, storage path). Decision: an
+// Stand-in for the device utilities plugin (advertising id, vendor id, storage path). An
 // advertising id is a device-local identifier, made without any network; this device makes one
 // (a random id kept in "advertising_id.txt" in the data folder, so it stays the same between runs)
 // and hands it to each subscriber on the next frame, as the asynchronous request does. The vendor
