@@ -216,7 +216,7 @@ public class PowerUpManager : MonoBehaviourSingleton<PowerUpManager> {
 		
 		// The daily count resets once more than 1440 minutes have passed since the last
 		// activation, counted from that activation and not from midnight.
-		if ((Main.LastConfirmedDate - saved_date).TotalMinutes > 1440) { // 24 hours
+		if ((Main.LastConfirmedDate - saved_date).TotalMinutes > Main.MINUTES_IN_DAY) { // 24 hours
 			NumIncentActivated = 0;
 		}
 		
